@@ -1,0 +1,23 @@
+using System;
+
+namespace QuaneRen.MP2003.ProcessingCashDesk.Services
+{
+	public class ServiceStatusEventArgs : EventArgs
+	{
+		private string						message;
+		
+		/// <summary>
+		/// Stored unchecked and never changed afterwards, so Message may be null.
+		/// </summary>
+		public ServiceStatusEventArgs (string message)
+		{
+			this.message = message;
+		}
+		
+		public string	Message {
+			get {
+				return message;
+			}
+		}
+	}
+}

@@ -4,6 +4,7 @@ using QuaneRen.MP2003.Globals;
 
 namespace QuaneRen.MP2003.ProcessingCashDesk.OnlineServices
 {
+	[Serializable]
 	public class MPOnlineServiceException : MPException
 	{
 		/// <summary>

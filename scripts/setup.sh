@@ -1,0 +1,11 @@
+#!/bin/bash
+# Installs what building, running and testing need on a new machine (Debian, as root).
+set -e
+need=""
+command -v mono >/dev/null || need="$need mono-complete"
+command -v xvfb-run >/dev/null || need="$need xvfb xauth"
+if [ -n "$need" ]; then
+    export DEBIAN_FRONTEND=noninteractive
+    apt-get update -q
+    apt-get install -y -q --no-install-recommends $need
+fi

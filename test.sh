@@ -1,0 +1,14 @@
+#!/bin/bash
+# The one test command: builds the solution, runs every test under Xvfb, ends with "N passed, N failed".
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+dotnet build Backend.sln -nologo -v q || exit 1
+log=$(mktemp)
+xvfb-run -a -s "-screen 0 1024x768x24" dotnet test tests/Backend.Tests/Backend.Tests.csproj --no-build -nologo \
+    --logger "console;verbosity=normal" 2>&1 | tee "$log"
+status=${PIPESTATUS[0]}
+passed=$(grep -c '^\s*Passed ' "$log")
+failed=$(grep -c '^\s*Failed ' "$log")
+rm -f "$log"
+echo "$passed passed, $failed failed"
+[ "$status" -eq 0 ] && [ "$failed" -eq 0 ] && [ "$passed" -gt 0 ]

@@ -16,8 +16,9 @@ namespace Examples
 			{
 				case "exceptions": return LibraryExamples.Exceptions();
 				case "loyext": return LibraryExamples.LoyExt(rest);
+				case "regula": return RegulaReaderExample.Regula(rest);
 				default:
-					Console.Error.WriteLine("usage: Examples.exe <exceptions | loyext VALUE> [arguments]");
+					Console.Error.WriteLine("usage: Examples.exe <exceptions | loyext VALUE | regula SCANFOLDER FILE.xml> [arguments]");
 					return 2;
 			}
 		}

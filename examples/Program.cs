@@ -16,8 +16,12 @@ namespace Examples
 			{
 				case "exceptions": return LibraryExamples.Exceptions();
 				case "loyext": return LibraryExamples.LoyExt(rest);
+				case "next-api": return NextMGP800TLExample.Api(rest);
+				case "next-discover": return NextMGP800TLExample.Discover(rest);
+				case "next-report": return NextMGP800TLExample.Report(rest);
+				case "next-error": return NextMGP800TLExample.Error(rest);
 				default:
-					Console.Error.WriteLine("usage: Examples.exe <exceptions | loyext VALUE> [arguments]");
+					Console.Error.WriteLine("usage: Examples.exe <exceptions | loyext VALUE | next-api HOST:PORT USER PASSWORD | next-discover TYPE SECONDS | next-report FILE | next-error LOCALIZATION REPLY> [arguments]");
 					return 2;
 			}
 		}

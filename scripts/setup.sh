@@ -4,6 +4,8 @@ set -e
 need=""
 command -v mono >/dev/null || need="$need mono-complete"
 command -v xvfb-run >/dev/null || need="$need xvfb xauth"
+command -v ip >/dev/null || need="$need iproute2"
+command -v unshare >/dev/null || need="$need util-linux"
 if [ -n "$need" ]; then
     export DEBIAN_FRONTEND=noninteractive
     apt-get update -q

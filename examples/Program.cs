@@ -17,8 +17,12 @@ namespace Examples
 				case "exceptions": return LibraryExamples.Exceptions();
 				case "loyext": return LibraryExamples.LoyExt(rest);
 				case "regula": return RegulaReaderExample.Regula(rest);
+				case "next-api": return NextMGP800TLExample.Api(rest);
+				case "next-discover": return NextMGP800TLExample.Discover(rest);
+				case "next-report": return NextMGP800TLExample.Report(rest);
+				case "next-error": return NextMGP800TLExample.Error(rest);
 				default:
-					Console.Error.WriteLine("usage: Examples.exe <exceptions | loyext VALUE | regula SCANFOLDER FILE.xml> [arguments]");
+					Console.Error.WriteLine("usage: Examples.exe <subcommand> [arguments] (the subcommands are listed in README.md)");
 					return 2;
 			}
 		}

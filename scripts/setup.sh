@@ -4,6 +4,8 @@ set -e
 need=""
 command -v mono >/dev/null || need="$need mono-complete"
 command -v xvfb-run >/dev/null || need="$need xvfb xauth"
+command -v socat >/dev/null || need="$need socat"
+command -v gcc >/dev/null || need="$need gcc libc6-dev"
 if [ -n "$need" ]; then
     export DEBIAN_FRONTEND=noninteractive
     apt-get update -q

@@ -70,7 +70,7 @@ namespace QuaneRen.Devices.Scales.Tiger
             ComPort.Write(buffer, 0, buffer.Length);
         }
 
-        private void SendCommand(Command cmd, uint param)
+        public void SendCommand(Command cmd, uint param)
         {
             if (!IsOpen)
             {

@@ -3,6 +3,8 @@
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 dotnet build Backend.sln -nologo -v q || exit 1
+# 003's tests open a pseudo-terminal as a serial port: Mono needs the shim for that (stubs/TigerScale).
+shim=$(bash stubs/TigerScale/shim.sh) && export LD_PRELOAD="$shim"
 log=$(mktemp)
 xvfb-run -a -s "-screen 0 1024x768x24" dotnet test tests/Backend.Tests/Backend.Tests.csproj --no-build -nologo \
     --logger "console;verbosity=normal" 2>&1 | tee "$log"

@@ -16,8 +16,9 @@ namespace Examples
 			{
 				case "exceptions": return LibraryExamples.Exceptions();
 				case "loyext": return LibraryExamples.LoyExt(rest);
+				case "tiger": return TigerExample.Run(rest);
 				default:
-					Console.Error.WriteLine("usage: Examples.exe <exceptions | loyext VALUE> [arguments]");
+					Console.Error.WriteLine("usage: Examples.exe <exceptions | loyext VALUE | tiger PORT PRICE TARE> [arguments]");
 					return 2;
 			}
 		}

@@ -21,6 +21,7 @@ namespace Examples
 				case "next-discover": return NextMGP800TLExample.Discover(rest);
 				case "next-report": return NextMGP800TLExample.Report(rest);
 				case "next-error": return NextMGP800TLExample.Error(rest);
+				case "tiger": return TigerExample.Run(rest);
 				default:
 					Console.Error.WriteLine("usage: Examples.exe <subcommand> [arguments] (the subcommands are listed in README.md)");
 					return 2;

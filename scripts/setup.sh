@@ -6,6 +6,8 @@ command -v mono >/dev/null || need="$need mono-complete"
 command -v xvfb-run >/dev/null || need="$need xvfb xauth"
 command -v ip >/dev/null || need="$need iproute2"
 command -v unshare >/dev/null || need="$need util-linux"
+command -v socat >/dev/null || need="$need socat"
+command -v gcc >/dev/null || need="$need gcc libc6-dev"
 if [ -n "$need" ]; then
     export DEBIAN_FRONTEND=noninteractive
     apt-get update -q

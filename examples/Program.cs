@@ -16,8 +16,9 @@ namespace Examples
 			{
 				case "exceptions": return LibraryExamples.Exceptions();
 				case "loyext": return LibraryExamples.LoyExt(rest);
+				case "yarus": return AlriLiaExample.Yarus(rest);
 				default:
-					Console.Error.WriteLine("usage: Examples.exe <exceptions | loyext VALUE> [arguments]");
+					Console.Error.WriteLine("usage: Examples.exe <exceptions | loyext VALUE | yarus TERMINAL_PORT [PRINTER_PORT]> [arguments]");
 					return 2;
 			}
 		}

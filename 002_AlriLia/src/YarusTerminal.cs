@@ -201,6 +201,7 @@ namespace AlriLia
         {
             _bank.Dispose();
             _vpr.Dispose();
+            _isOpen = false;
         }
 
         public Parameter[] GetParameters(PortType portType)

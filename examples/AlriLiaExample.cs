@@ -63,6 +63,7 @@ namespace Examples
 			Set(parameters, "Количество попыток", attempts.ToString());
 			Set(parameters, "Запрет скидки", blockDiscount);
 			Set(parameters, "Режим Мастер", master);
+			Set(parameters, "Включить логирование", "Да");
 			return parameters;
 		}
 

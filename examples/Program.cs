@@ -22,6 +22,7 @@ namespace Examples
 				case "next-report": return NextMGP800TLExample.Report(rest);
 				case "next-error": return NextMGP800TLExample.Error(rest);
 				case "tiger": return TigerExample.Run(rest);
+				case "yarus": return AlriLiaExample.Yarus(rest);
 				default:
 					Console.Error.WriteLine("usage: Examples.exe <subcommand> [arguments] (the subcommands are listed in README.md)");
 					return 2;

@@ -1,10 +1,12 @@
 #!/bin/bash
 # The one test command: builds the solution, runs every test under Xvfb, ends with "N passed, N failed".
+# Xvfb gets two screens (the customer display needs a second monitor); it places both at 0,0, so the
+# second is twice as wide to hold the display that opens right of the primary one.
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 dotnet build Backend.sln -nologo -v q || exit 1
 log=$(mktemp)
-xvfb-run -a -s "-screen 0 1024x768x24" dotnet test tests/Backend.Tests/Backend.Tests.csproj --no-build -nologo \
+xvfb-run -a -s "-screen 0 1024x768x24 -screen 1 2048x768x24 +xinerama" dotnet test tests/Backend.Tests/Backend.Tests.csproj --no-build -nologo \
     --logger "console;verbosity=normal" 2>&1 | tee "$log"
 status=${PIPESTATUS[0]}
 passed=$(grep -c '^\s*Passed ' "$log")

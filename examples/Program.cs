@@ -23,6 +23,7 @@ namespace Examples
 				case "next-error": return NextMGP800TLExample.Error(rest);
 				case "tiger": return TigerExample.Run(rest);
 				case "yarus": return AlriLiaExample.Yarus(rest);
+				case "screen": return AdditionalScreenExample.Screen(rest);
 				default:
 					Console.Error.WriteLine("usage: Examples.exe <subcommand> [arguments] (the subcommands are listed in README.md)");
 					return 2;

@@ -975,8 +975,8 @@ namespace ServerPosBcService
                 response.QueryStatusResult.CurrentDateAndTime = DateTime.Now;
                 response.QueryStatusResult.LastSuccessfulRequestId = response.QueryStatusResult.RequestId;
                 response.QueryStatusResult.SetPosbcSatus(_isRunRequest
-                    ? PosbcSatusType.RequestInProgress
-                    : PosbcSatusType.RequestComplete);
+                    ? PosbcSatusType.ProcessingReques
+                    : PosbcSatusType.Initialized);
             }
             catch (Exception ex)
             {
@@ -2029,7 +2029,7 @@ namespace ServerPosBcService
                         };
                         line.SetAlign(FormattedReceiptLineAlign.Left);
                         line.SetLineCategory(FormattedReceiptLineCategory.LineItem);
-                        line.SetLineType(item.IsCancel ? FormattedReceiptLineType.VoidItemSale : FormattedReceiptLineType.ItemSale);
+                        line.SetLineType(item.IsCancel ? FormattedReceiptLineType.ItemVoid : FormattedReceiptLineType.ItemSale);
                         formattedReceiptBodyLines.Add(line);
                     }
 

@@ -1,9 +1,14 @@
 // Stand-in for the host platform's cash-desk profile (QuaneRen.Globals.CashProfile) and its parameter
-// store: a keyed store that the host fills before it opens the devices.
+// store: a keyed store that the host fills before it opens the devices, and the profile's data set
+// (its devices) with the parameters read from the profile's row in the database.
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing;
+using System.Linq;
 using QuaneRen.MP2003.CashDesk.Globals;
+using QuaneRen.MP2003.DataProviders;
+using QuaneRen.MP2003.Globals;
 
 namespace QuaneRen.Globals
 {
@@ -17,11 +22,34 @@ namespace QuaneRen.Globals
 		}
 
 		public CashProfileParameters Parameters { get; } = new CashProfileParameters();
+
+		/// <summary>The profile as the host built it: its local row and its devices.</summary>
+		public CashProfileDataSet ProfileData { get; private set; }
+
+		/// <summary>
+		/// Keeps the data set and reads the parameters of the database profile that its GUINAME names;
+		/// a profile that is not in the database throws.
+		/// </summary>
+		public void LoadSettings(IMPDataBase dataBase, CashProfileDataSet profileData, int localProfileId, bool isTraining, bool loadHall)
+		{
+			int profileId = int.Parse(profileData.LOCALCASHPROFILE.Single(r => r.LOCALCASHPROFILEID == localProfileId).GUINAME);
+			DataRow row = dataBase.GetDir(SyncConst.CashProfile.TableName, SyncConst.DelFlagField + "=0", "", "", false).Rows
+				.Cast<DataRow>().FirstOrDefault(r => Convert.ToInt32(r[SyncConst.CashProfile.CashProfileId]) == profileId);
+			if (row == null)
+			{
+				throw new MPException(string.Format("Профиль кассы {0} не найден", profileId));
+			}
+			Parameters.DiscountName = row[SyncConst.CashProfile.DiscountName] as string ?? "";
+			ProfileData = profileData;
+		}
 	}
 
 	public class CashProfileParameters
 	{
 		private readonly Dictionary<Enum, object> _values = new Dictionary<Enum, object>();
+
+		/// <summary>The name of the discount module that the profile uses.</summary>
+		public string DiscountName { get; set; } = "";
 
 		public void SetParameter(Enum key, object value)
 		{

@@ -11,6 +11,12 @@ namespace QuaneRen.Globals.Units
 		/// <summary>The amount in minor units (kopecks).</summary>
 		public decimal DecimalAmount { get; }
 
+		/// <summary>The amount in major units (roubles).</summary>
+		public decimal Amount
+		{
+			get { return DecimalAmount / 100m; }
+		}
+
 		public override string ToString()
 		{
 			return (DecimalAmount / 100m).ToString("0.00");

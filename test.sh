@@ -3,6 +3,11 @@
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 dotnet build Backend.sln -nologo -v q || exit 1
+# A throwaway PostgreSQL cluster for the tests that need the database; they read its port here.
+pgdir=$(mktemp -d /tmp/backend-pg.XXXXXX)
+trap 'bash scripts/pg.sh stop "$pgdir"' EXIT
+BACKEND_PG_PORT=$(bash scripts/pg.sh start "$pgdir") || exit 1
+export BACKEND_PG_PORT
 log=$(mktemp)
 xvfb-run -a -s "-screen 0 1024x768x24" dotnet test tests/Backend.Tests/Backend.Tests.csproj --no-build -nologo \
     --logger "console;verbosity=normal" 2>&1 | tee "$log"

@@ -16,8 +16,9 @@ namespace Examples
 			{
 				case "exceptions": return LibraryExamples.Exceptions();
 				case "loyext": return LibraryExamples.LoyExt(rest);
+				case "posbc": return PosBcExample.Run(rest);
 				default:
-					Console.Error.WriteLine("usage: Examples.exe <exceptions | loyext VALUE> [arguments]");
+					Console.Error.WriteLine("usage: Examples.exe <exceptions | loyext VALUE | posbc SETTINGS_FILE [--settings]> [arguments]");
 					return 2;
 			}
 		}

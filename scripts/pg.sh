@@ -1,7 +1,7 @@
 #!/bin/bash
 # A throwaway PostgreSQL cluster for the tests and for ProfileMaker: 127.0.0.1, a free port, under DIR.
 #   pg.sh start DIR   starts the cluster in DIR unless it runs there already, creates the role and the
-#                     database, loads stubs/db/*.sql on creation, and prints the port (also in DIR/port)
+#                     database, loads stubs/db/*.sql and the parts' */sql/*.sql on creation, and prints the port (also in DIR/port)
 #   pg.sh stop DIR    stops it and removes DIR
 # Role, password and database: PG_ROLE (sa), PG_PASSWORD (sa), PG_DB (DataServer).
 set -e
@@ -25,7 +25,7 @@ start)
     psql() { PGCLIENTENCODING=UTF8 PGOPTIONS="-c client_min_messages=warning" as_pg "$bin/psql" -X -q -v ON_ERROR_STOP=1 -h "$dir" -p "$port" "$@"; }
     psql -U postgres -d postgres -c "create role \"$role\" login createdb password '$password'"
     psql -U postgres -d postgres -c "create database \"$db\" owner \"$role\""
-    for f in "$root"/stubs/db/*.sql; do psql -U "$role" -d "$db" -f "$f" >/dev/null; done
+    for f in "$root"/stubs/db/*.sql "$root"/*/sql/*.sql; do psql -U "$role" -d "$db" -f "$f" >/dev/null; done
     echo "$port" >"$dir/port"
     echo "$port"
     ;;

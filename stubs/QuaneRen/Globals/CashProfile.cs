@@ -1,6 +1,6 @@
 // Stand-in for the host platform's cash-desk profile (QuaneRen.Globals.CashProfile) and its parameter
 // store: a keyed store that the host fills before it opens the devices, and the profile's data set
-// (its devices) with the parameters read from the profile's row in the database.
+// (its local row and devices) as the host built it.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -27,19 +27,18 @@ namespace QuaneRen.Globals
 		public CashProfileDataSet ProfileData { get; private set; }
 
 		/// <summary>
-		/// Keeps the data set and reads the parameters of the database profile that its GUINAME names;
-		/// a profile that is not in the database throws.
+		/// Keeps the data set of the database profile that its GUINAME names; a profile that is not in the
+		/// database throws.
 		/// </summary>
 		public void LoadSettings(IMPDataBase dataBase, CashProfileDataSet profileData, int localProfileId, bool isTraining, bool loadHall)
 		{
-			int profileId = int.Parse(profileData.LOCALCASHPROFILE.Single(r => r.LOCALCASHPROFILEID == localProfileId).GUINAME);
-			DataRow row = dataBase.GetDir(SyncConst.CashProfile.TableName, SyncConst.DelFlagField + "=0", "", "", false).Rows
-				.Cast<DataRow>().FirstOrDefault(r => Convert.ToInt32(r[SyncConst.CashProfile.CashProfileId]) == profileId);
-			if (row == null)
+			int profileId = int.Parse(profileData.LOCALCASHPROFILE.Rows.Cast<CashProfileDataSet.LOCALCASHPROFILERow>()
+				.Single(r => r.LOCALCASHPROFILEID == localProfileId).GUINAME);
+			if (!dataBase.GetDir(SyncConst.CashProfile.TableName, SyncConst.DelFlagField + "=0", "", "", false).Rows
+				.Cast<DataRow>().Any(r => Convert.ToInt32(r[SyncConst.CashProfile.CashProfileId]) == profileId))
 			{
 				throw new MPException(string.Format("Профиль кассы {0} не найден", profileId));
 			}
-			Parameters.DiscountName = row[SyncConst.CashProfile.DiscountName] as string ?? "";
 			ProfileData = profileData;
 		}
 	}
@@ -48,8 +47,8 @@ namespace QuaneRen.Globals
 	{
 		private readonly Dictionary<Enum, object> _values = new Dictionary<Enum, object>();
 
-		/// <summary>The name of the discount module that the profile uses.</summary>
-		public string DiscountName { get; set; } = "";
+		/// <summary>The name of the profile's discount module; the stand-in's profiles name none.</summary>
+		public string DiscountName { get; } = "";
 
 		public void SetParameter(Enum key, object value)
 		{

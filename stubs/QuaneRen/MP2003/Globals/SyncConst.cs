@@ -49,5 +49,15 @@ namespace QuaneRen.MP2003.Globals
 			public const string CashProfileId = "CashProfileId";
 			public const string CashProfileName = "CashProfileName";
 		}
+
+		public static class NumProperty
+		{
+			/// <summary>The number properties of a good's package.</summary>
+			public enum PropertyKey
+			{
+				RestrictedAge,
+				AdditionCount
+			}
+		}
 	}
 }

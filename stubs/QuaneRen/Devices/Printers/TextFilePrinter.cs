@@ -86,7 +86,7 @@ namespace QuaneRen.Devices.Printers
 			{
 				throw new DeviceException("Принтер не открыт");
 			}
-			File.AppendAllText(_parameters[0].StringValue, text + Environment.NewLine + Environment.NewLine, Encoding.UTF8);
+			File.AppendAllText(_parameters[0].StringValue, text + Environment.NewLine + Environment.NewLine, new UTF8Encoding(false));
 		}
 	}
 }

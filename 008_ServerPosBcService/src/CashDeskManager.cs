@@ -783,9 +783,9 @@ namespace ServerPosBcService
 
         private void ArchiveCurrentReceiptsResponseMessage(TcpClient client, ArchiveCurrentReceiptsRequest request, Message sendMessage)
         {
-            AddReceiptLinesResponse response = new AddReceiptLinesResponse() { AddReceiptLinesResult = { RequestId = request.ArchiveCurrentReceiptsResult.RequestId } };
+            ArchiveCurrentReceiptsResponse response = new ArchiveCurrentReceiptsResponse() { ArchiveCurrentReceiptsResult = { RequestId = request.ArchiveCurrentReceiptsResult.RequestId } };
             sendMessage.Object = response;
-            RequestHelper.SetRequestId(response.AddReceiptLinesResult.RequestId);
+            RequestHelper.SetRequestId(response.ArchiveCurrentReceiptsResult.RequestId);
         }
 
         private void CancelActionResponseMessage(TcpClient client, CancelActionRequest request, Message sendMessage)
@@ -1290,7 +1290,12 @@ namespace ServerPosBcService
                 new VoidLastItemResponse() { VoidLastItemResult = { RequestId = request.VoidLastItemRequestResult.RequestId } };
             try
             {
-                if (_curentReceipt != null && !_curentReceipt.IsStartTransaction)
+                if (_curentReceipt == null || !_curentReceipt.IsStartTransaction)
+                {
+                    response.VoidLastItemResult.ExceptionResult = new ExceptionResponseResult()
+                        { ErrorCode = "APPLICATION_NOT_IN_PROPER_STATE:TRANSACTION_NOT_ACTIVE", Message = $"Отсутствует активная транзакция"};
+                }
+                else
                 {
                     if (_curentReceipt.CurentReceiptItem == null)
                     {
@@ -1312,8 +1317,6 @@ namespace ServerPosBcService
                             { ErrorCode = "ERROR", Message = _curentReceipt.LastMessage };
                         }
                     }
-
-                    _curentReceipt = null;
                 }
             }
             catch (Exception ex)

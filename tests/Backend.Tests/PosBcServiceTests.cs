@@ -305,9 +305,12 @@ namespace Backend.Tests
 			_stream = _client.GetStream();
 		}
 
+		/// <summary>Called with each callback question before it is answered yes.</summary>
+		public Action<string> OnCallback { get; set; }
+
 		/// <summary>
 		/// Sends the request OP with the inner XML and returns what comes back up to its response; a
-		/// callback question gets answer (FieldData 0 = yes), or no answer when answer is null.
+		/// callback question gets answer (FieldData 0 = yes).
 		/// </summary>
 		public List<string> Call(string op, string inner, string answer = "0", string element = null)
 		{
@@ -318,8 +321,9 @@ namespace Backend.Tests
 			{
 				string message = Receive();
 				messages.Add(message);
-				if (message.Contains("</schema:Callback>") && answer != null)
+				if (message.Contains("</schema:Callback>"))
 				{
+					OnCallback?.Invoke(message);
 					Send("RESP", string.Format("<scsns:CallbackResponse xmlns:scsns=\"{0}\"><CallbackResult><ID>0</ID><RequestType>Question_RequestType</RequestType>"
 						+ "<Cancel>false</Cancel><CallbackData><FieldID>0</FieldID><FieldData>{1}</FieldData></CallbackData></CallbackResult></scsns:CallbackResponse>",
 						Namespace, answer));

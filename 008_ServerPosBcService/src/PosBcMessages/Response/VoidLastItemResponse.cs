@@ -5,9 +5,11 @@ namespace ServerPosBcService.PosBcMessages.Response
     [XmlRootAttribute("VoidLastItemResponse", Namespace = "http://bc.si.retail.ibm.com/POSBCSchema")]
     public class VoidLastItemResponse : BaseResponse
     {
-        /// <summary>
-        /// No constructor here, so the result stays null until assigned.
-        /// </summary>
+        public VoidLastItemResponse()
+        {
+            VoidLastItemResult = new VoidLastItemResponseResult();
+        }
+
         [XmlElement("VoidLastItemResult", Namespace = "")]
         public VoidLastItemResponseResult VoidLastItemResult { get; set; }
     }

@@ -24,6 +24,7 @@ namespace Examples
 				case "tiger": return TigerExample.Run(rest);
 				case "yarus": return AlriLiaExample.Yarus(rest);
 				case "screen": return AdditionalScreenExample.Screen(rest);
+				case "posbc": return PosBcExample.Run(rest);
 				default:
 					Console.Error.WriteLine("usage: Examples.exe <subcommand> [arguments] (the subcommands are listed in README.md)");
 					return 2;

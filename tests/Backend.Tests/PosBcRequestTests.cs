@@ -132,21 +132,22 @@ namespace Backend.Tests
 				Assert.Equal(new[] { 179.8m, 179.8m, 0m, 1m }, new[] { "Total", "BalanceDue", "ChangeDue", "TotalItems" }.Select(t => Number(totals, t)));
 
 				AssertTender(client.Call("AddTender", Req(Tender("Debit", "50.00"))), "Debit", "false", "false", 129.8m);
+				AssertTender(client.Call("AddTender", Req(Tender("Debit", "50.00", true))), "Debit", "true", "false", 179.8m);
 				// A credit amount comes in kopecks.
-				AssertTender(client.Call("AddTender", Req(Tender("Credit", "3000"))), "Credit", "false", "false", 99.8m);
-				AssertTender(client.Call("AddTender", Req(Tender("Cash", "50.00"))), "Cash", "false", "false", 49.8m);
-				AssertTender(client.Call("AddTender", Req(Tender("Cash", "50.00", true))), "Cash", "true", "false", 99.8m);
+				AssertTender(client.Call("AddTender", Req(Tender("Credit", "3000"))), "Credit", "false", "false", 149.8m);
+				AssertTender(client.Call("AddTender", Req(Tender("Cash", "50.00"))), "Cash", "false", "false", 99.8m);
+				AssertTender(client.Call("AddTender", Req(Tender("Cash", "50.00", true))), "Cash", "true", "false", 149.8m);
 
-				List<string> paid = client.Call("AddTender", Req(Tender("Cash", "100.00")));
+				List<string> paid = client.Call("AddTender", Req(Tender("Cash", "150.00")));
 				Assert.Equal(new[] { "EVENT:TotalsEvent", "EVENT:TransactionStatusEvent", "RESP:AddTenderResponse" }, paid.Select(Kind));
 				Assert.Equal("TRANSACTION_END", Value(paid[1], "Status"));
 				AssertTender(paid, "Cash", "false", "true", 0m);
 				Assert.Equal(0.2m, Number(paid.Last(), "Change"));
 				string printed = File.ReadAllText(_host.PrinterFile);
 				Assert.Contains("  2 x 89.90                      =179.80", printed);
-				Assert.Contains("БАНКОВСКАЯ КАРТА                   50.00", printed);
+				Assert.DoesNotContain("БАНКОВСКАЯ КАРТА                   50.00", printed);
 				Assert.Contains("БАНКОВСКАЯ КАРТА                   30.00", printed);
-				Assert.Contains("НАЛИЧНЫЕ                          100.00", printed);
+				Assert.Contains("НАЛИЧНЫЕ                          150.00", printed);
 				Assert.Contains("СДАЧА                               0.20", printed);
 
 				List<string> terminate = client.Call("Terminate", Req("<VoidTransaction>true</VoidTransaction>"));

@@ -231,6 +231,8 @@ namespace ServerPosBcService.ReceiptWrapper
                             Receipt.CancelCashPayment(paymentData, CashierPermissions.CancelCashPayment);
                             break;
                         case CashDeskPaymentType.Card:
+                        case CashDeskPaymentType.Debit:
+                        case CashDeskPaymentType.Credit:
                             Receipt.CancelCardPayment(paymentData, CashierPermissions.CancelCardPayment);
                             break;
                         case CashDeskPaymentType.Bonus:

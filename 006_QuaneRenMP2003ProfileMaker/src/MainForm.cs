@@ -949,6 +949,8 @@ namespace QuaneRen.MP2003.ProfileMaker
         }
         mpDatabase.UpdateDir(actionTable);
         mpDatabase.UpdateDir(actionFieldTable);
+        SetUpdateNumForDataSyncDirs(SyncConst.SAMgrAction.TableName, actionNum);
+        SetUpdateNumForDataSyncDirs(SyncConst.SAMgrActionFields.TableName, actionFieldNum);
         mpDatabase.EndTransaction(true);
         return true;
       }

@@ -147,8 +147,8 @@ namespace Backend.Tests
 		[Fact]
 		public void NoTerminalListeningIsAConnectionError()
 		{
-			int port = FreePort();
-			YarusTerminal driver = Open(port, FreePort(), 200, 2, "Нет", "Да");
+			int port = TestNetwork.FreePort();
+			YarusTerminal driver = Open(port, TestNetwork.FreePort(), 200, 2, "Нет", "Да");
 			var e = Assert.Throws<DeviceException>(() => Run(driver, TransactionType.Pay, 1m));
 			Assert.Contains("Нет связи с терминалом 127.0.0.1:" + port, e.Message);
 		}
@@ -188,7 +188,7 @@ namespace Backend.Tests
 
 		private YarusTerminal Start(int cardDelay = 0, int timeout = 1000, int attempts = 3, string blockDiscount = "Нет", string master = "Да")
 		{
-			_printerPort = FreePort();
+			_printerPort = TestNetwork.FreePort();
 			_terminal = new TerminalStandIn(0, _printerPort, cardDelay);
 			_terminal.Start();
 			return Open(_terminal.Port, _printerPort, timeout, attempts, blockDiscount, master);
@@ -235,14 +235,6 @@ namespace Backend.Tests
 			throw new TimeoutException("nothing printed with " + part);
 		}
 
-		private static int FreePort()
-		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
-		}
 
 		public void Dispose()
 		{

@@ -15,19 +15,11 @@ namespace Backend.Tests
 {
 	public class NextMGP800TLTests
 	{
-		private static int FreePort()
-		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
-		}
 
 		[Fact]
 		public void ApiCallsCarryADigestThePrinterAccepts()
 		{
-			int port = FreePort();
+			int port = TestNetwork.FreePort();
 			var printer = new PrinterHttpServer(port, "digest", "secret");
 			printer.Start();
 			try
@@ -48,7 +40,7 @@ namespace Backend.Tests
 		[Fact]
 		public void WrongPasswordIsRefusedAfterTheRetriesAndAStaleSessionIsRenewed()
 		{
-			int port = FreePort();
+			int port = TestNetwork.FreePort();
 			var first = new PrinterHttpServer(port, "renew", "secret");
 			first.Start();
 			var api = new NextConnectAPI("127.0.0.1:" + port, "renew", "secret", 5);
@@ -56,7 +48,7 @@ namespace Backend.Tests
 			first.Stop();
 
 			// Another printer: the nonce cached for this user is refused, so the session is asked for again.
-			port = FreePort();
+			port = TestNetwork.FreePort();
 			var second = new PrinterHttpServer(port, "renew", "secret");
 			second.Start();
 			try
@@ -74,7 +66,7 @@ namespace Backend.Tests
 		[Fact]
 		public void ChallengeWithAnUnquotedValueFailsAndAClosedPortGivesNoAnswer()
 		{
-			int port = FreePort();
+			int port = TestNetwork.FreePort();
 			var listener = new HttpListener();
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			listener.Start();
@@ -94,7 +86,7 @@ namespace Backend.Tests
 			{
 				listener.Close();
 			}
-			Assert.Null(new NextConnectAPI("127.0.0.1:" + FreePort(), "closed", "secret", 5).GetUnautorization("/cgi/state"));
+			Assert.Null(new NextConnectAPI("127.0.0.1:" + TestNetwork.FreePort(), "closed", "secret", 5).GetUnautorization("/cgi/state"));
 		}
 
 		[Fact]

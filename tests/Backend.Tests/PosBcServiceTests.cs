@@ -37,7 +37,7 @@ namespace Backend.Tests
 		{
 			_host.Configure(s => s.Printer.DeviceName = "");
 			string printerFile = Path.Combine(_host.Dir, "printer.txt");
-			int port = PosBcHost.FreePort();
+			int port = TestNetwork.FreePort();
 			var warnings = new List<string>();
 			var steps = new Queue<Func<Form, bool>>(new Func<Form, bool>[]
 			{
@@ -208,14 +208,6 @@ namespace Backend.Tests
 
 		public IMDSServiceProvider Provider { get; }
 
-		public static int FreePort()
-		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
-		}
 
 		/// <summary>Stores a complete configuration on a free port, changed by change.</summary>
 		public void Configure(Action<SettingsMain> change)
@@ -224,13 +216,13 @@ namespace Backend.Tests
 			{
 				s.Load();
 				s.CashProfileId = 1;
-				s.ServerPort = ServicePort = FreePort();
+				s.ServerPort = ServicePort = TestNetwork.FreePort();
 				s.SareaId = 1;
 				s.SystemId = 1;
 				s.CashierPsw = "1234";
 				s.BonusTerminal = null;
 				Device(s.Printer, "TextFilePrinter", "Принтер в текстовый файл", new Port(PortType.EmulatorCOM, 1, null), "1\u001F" + PrinterFile);
-				Device(s.BankTerminal, "YARUS", "YARUS P2100", new Port(PortType.LAN, FreePort(), "127.0.0.1"), "");
+				Device(s.BankTerminal, "YARUS", "YARUS P2100", new Port(PortType.LAN, TestNetwork.FreePort(), "127.0.0.1"), "");
 				change(s);
 				s.Save();
 			});

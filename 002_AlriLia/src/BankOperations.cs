@@ -23,7 +23,9 @@ namespace AlriLia
     /// approved reply carries UN 1..8, RRN 9..20, cancel flag 21, operation type 22, sum 23..26,
     /// currency 27..28, PAN 29..47 and optional user data after that.
     /// A busy terminal or a failed connection is tried again every TimerInterval ms, AttemptCounts
-    /// times in all. Approved payments, returns and voids are recorded in the journal.
+    /// times in all; once the request is written, a failed or empty reply ends the operation with an
+    /// error, since the terminal may have done it. Approved payments, returns and voids are recorded
+    /// in the journal.
     /// </summary>
     public class BankOperations : IBank
     {
@@ -172,12 +174,19 @@ namespace AlriLia
                     Thread.Sleep(_configuration.TimerInterval);
                 }
                 byte[] reply;
+                bool written = false;
                 try
                 {
-                    reply = SendReceive(request);
+                    reply = SendReceive(request, out written);
                 }
                 catch (Exception e)
                 {
+                    if (written)
+                    {
+                        return TransactionResult.Failed(string.Format(
+                            "Нет ответа терминала {0}:{1} ({2}). Операция могла быть проведена по карте: проверьте её на терминале.",
+                            _configuration.IpAddress, _configuration.Port, e.Message));
+                    }
                     lastError = e.Message;
                     continue;
                 }
@@ -208,10 +217,11 @@ namespace AlriLia
         /// <summary>
         /// One connection: the request out, the reply in until the terminal closes. The connection
         /// waits TimerInterval ms, the reply TimerInterval * AttemptCounts ms (the card is read
-        /// meanwhile). An empty reply counts as a failed connection.
+        /// meanwhile). written tells whether the request went out.
         /// </summary>
-        private byte[] SendReceive(byte[] request)
+        private byte[] SendReceive(byte[] request, out bool written)
         {
+            written = false;
             using (TcpClient client = new TcpClient())
             {
                 IAsyncResult connecting = client.BeginConnect(_configuration.IpAddress, _configuration.Port, null, null);
@@ -223,6 +233,7 @@ namespace AlriLia
                 client.ReceiveTimeout = Math.Max(1, _configuration.TimerInterval * Math.Max(1, _configuration.AttemptCounts));
                 NetworkStream stream = client.GetStream();
                 stream.Write(request, 0, request.Length);
+                written = true;
                 WriteLog("->", request);
                 MemoryStream reply = new MemoryStream();
                 byte[] buffer = new byte[256];

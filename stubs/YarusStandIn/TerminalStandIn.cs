@@ -2,13 +2,13 @@
 // One request per connection, 48 bytes: byte 0 the command (1 payment, 2 return, 3 void by UN,
 // 4 session close), 1..8 the UN to void (Int64), 23..26 the amount in minor units (Int32), 27..28 the
 // currency (Int16). The reply has the layout that AlriLia's ProcessingResponseCode reads (byte 0: 0
-// declined, 2 approved, 3 busy; then UN, RRN, cancel flag, type, sum, currency, PAN), and the connection is
-// closed after it. The terminal numbers its operations and keeps them until the session is closed; a
-// void of an unknown or already voided UN is declined, and so is an amount that is not positive. While
-// one exchange runs (the card is read for the card delay), every other request is answered busy. Before
-// it replies it prints to the virtual printer port on 127.0.0.1: '3' + customer slip + 0x04, then
-// '2' + cashier slip + 0x04 (a decline: '6' + status text; a session close: '0' + closing report),
-// all in code page 1251.
+// declined, 2 approved, 3 busy; then UN, RRN, cancel flag, type, sum, currency, PAN; a void answers with
+// the cancel flag and the type of the operation it cancelled), and the connection is closed after it.
+// The terminal numbers its operations and keeps them until the session is closed; a void of an unknown
+// or already voided UN is declined, and so is an amount that is not positive. While one exchange runs
+// (the card is read for the card delay), every other request is answered busy. Before it replies it
+// prints to the virtual printer port on 127.0.0.1: '3' + customer slip + 0x04, then '2' + cashier slip
+// + 0x04 (a decline: '6' + status text; a session close: '0' + closing report), all in code page 1251.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -38,6 +38,7 @@ namespace YarusStandIn
 		{
 			public long Un;
 			public byte Command;
+			public byte Type;
 			public int Amount;
 			public short Currency;
 			public string Rrn;
@@ -142,7 +143,7 @@ namespace YarusStandIn
 				case Return:
 					if (amount <= 0)
 						return Declined("сумма " + amount);
-					operation = Record(command, amount, currency);
+					operation = Record(command, command, amount, currency);
 					break;
 				case Cancel:
 					Operation original;
@@ -151,7 +152,7 @@ namespace YarusStandIn
 					if (original == null || original.Voided)
 						return Declined("нет операции UN " + un + " для отмены");
 					original.Voided = true;
-					operation = Record(Cancel, original.Amount, original.Currency);
+					operation = Record(Cancel, original.Command, original.Amount, original.Currency);
 					break;
 				case SessionClose:
 					return CloseSession();
@@ -161,21 +162,21 @@ namespace YarusStandIn
 			Console.WriteLine("{0} {1} {2}: approved, UN {3}", Name(command), amount, currency, operation.Un);
 			string slip = Slip(operation);
 			Print("3" + slip + "КОПИЯ КЛИЕНТА\r\n\x4", "2" + slip + "КОПИЯ КАССИРА\r\n\x4");
-			return Approved(operation.Un, operation.Rrn, command == Cancel, command, operation.Amount, operation.Currency, CardPan);
+			return Approved(operation.Un, operation.Rrn, command == Cancel, operation.Type, operation.Amount, operation.Currency, CardPan);
 		}
 
-		private Operation Record(byte command, int amount, short currency)
+		private Operation Record(byte command, byte type, int amount, short currency)
 		{
 			lock (_sync)
 			{
-				var operation = new Operation { Un = ++_lastUn, Command = command, Amount = amount, Currency = currency };
+				var operation = new Operation { Un = ++_lastUn, Command = command, Type = type, Amount = amount, Currency = currency };
 				operation.Rrn = DateTime.Now.ToString("yyMMdd") + operation.Un.ToString("D6");
 				_operations.Add(operation);
 				return operation;
 			}
 		}
 
-		/// <summary>Prints the session's totals and forgets its operations.</summary>
+		/// <summary>Prints the session's totals (a voided payment is money out, a voided return money in) and forgets its operations.</summary>
 		private byte[] CloseSession()
 		{
 			var report = new StringBuilder("ЗАКРЫТИЕ СМЕНЫ\r\n");
@@ -185,7 +186,7 @@ namespace YarusStandIn
 			{
 				count = _operations.Count;
 				foreach (Operation o in _operations)
-					net += o.Command == Payment ? o.Amount : -o.Amount;
+					net += (o.Type == Payment) != (o.Command == Cancel) ? o.Amount : -o.Amount;
 				_operations.Clear();
 			}
 			report.AppendFormat("Операций: {0}\r\nИтог: {1:0.00}\r\n", count, net / 100m);

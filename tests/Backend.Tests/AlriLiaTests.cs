@@ -186,6 +186,37 @@ namespace Backend.Tests
 			Assert.Contains("Отмена                        12.34 980", register);
 		}
 
+		[Fact]
+		public void VoidedPaymentIsMoneyOutAndVoidedReturnMoneyInInTheReportAndTheClosingSlip()
+		{
+			YarusTerminal driver = Start(cardDelay: 500);
+			foreach (TransactionType type in new[] { TransactionType.Pay, TransactionType.CancelPayment })
+			{
+				Task<PaymentParameters> stopped = Task.Run(() => Run(driver, type, type == TransactionType.Pay ? 4.56m : 3.21m));
+				Thread.Sleep(200);
+				driver.Stop();
+				Assert.Throws<AggregateException>(() => stopped.Wait());
+			}
+			Run(driver, TransactionType.Pay, 2m);
+			driver.ExecuteUserCommand(1, null);
+			Assert.Contains("ИТОГО (980)                        2.00" + (char)0x1A, WaitForPrint("КРАТКИЙ ОТЧЕТ"));
+			Assert.Equal("0|Смена по банку закрыта успешно.", driver.ExecuteUserCommand(4, null));
+			Assert.Contains("Итог: 2.00", WaitForPrint("ЗАКРЫТИЕ СМЕНЫ"));
+		}
+
+		[Fact]
+		public void NoReplyAfterTheRequestIsWrittenEndsTheOperationWithoutSendingItAgain()
+		{
+			YarusTerminal driver = Start(cardDelay: 3500, timeout: 1000, attempts: 3);
+			var e = Assert.Throws<DeviceException>(() => Run(driver, TransactionType.Pay, 1m));
+			Assert.Contains("Нет ответа терминала 127.0.0.1:" + _terminal.Port, e.Message);
+			Assert.Contains("Операция могла быть проведена по карте", e.Message);
+			WaitForPrint("КОПИЯ КЛИЕНТА");
+			Thread.Sleep(1500);
+			lock (_printed)
+				Assert.Single(_printed, text => text.Contains("КОПИЯ КЛИЕНТА"));
+		}
+
 		private YarusTerminal Start(int cardDelay = 0, int timeout = 1000, int attempts = 3, string blockDiscount = "Нет", string master = "Да")
 		{
 			_printerPort = TestNetwork.FreePort();

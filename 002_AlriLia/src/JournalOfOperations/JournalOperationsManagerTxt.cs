@@ -152,7 +152,7 @@ namespace AlriLia.JournalOfOperations
 
         /// <summary>
         /// Count and sum per operation kind and currency, then the net sum per currency:
-        /// payments less returns and voids.
+        /// payments less returns, a voided payment as money out and a voided return as money in.
         /// </summary>
         private static void AppendShortReport(StringBuilder report, List<JournalItem> items, int width)
         {
@@ -204,7 +204,8 @@ namespace AlriLia.JournalOfOperations
         }
 
         /// <summary>
-        /// The operation kind is the terminal's command: 1 payment, 2 return, 3 void.
+        /// The operation kind is its type, 1 payment, 2 return; a void carries the type of the
+        /// operation it cancelled with the cancel flag.
         /// </summary>
         private static string OperationName(JournalItem item)
         {
@@ -227,7 +228,7 @@ namespace AlriLia.JournalOfOperations
 
         private static bool IsIncome(JournalItem item)
         {
-            return !item.FlagCancel && item.Type == 1;
+            return item.FlagCancel ? item.Type == 2 : item.Type == 1;
         }
 
         private static string FormatAmount(decimal amount)

@@ -1354,7 +1354,9 @@ namespace QuaneRen.MP2003.ProfileMaker
       try
       {
         // Both field grids are cleared first, so an early return never leaves fields shown for a
-        // table or profile that is no longer current.
+        // table or profile that is no longer current. The focus leaves them first: a grid that
+        // loses the focus once unbound fails.
+        ctlTableList.Focus();
         ctlTableFields.DataSource = null;
 				ctlProfileFields.DataSource = null;
         btnAddField.Enabled = false;
@@ -1776,6 +1778,8 @@ namespace QuaneRen.MP2003.ProfileMaker
 
     private void UpdateProfile()
     {
+      // The focus leaves the profile fields before they are unbound (see ctlTableList_CurrentCellChanged).
+      ctlProfile.Focus();
       ctlProfileFields.DataSource = null;
       int actionID = CurActionID;
       if (actionID < 0)

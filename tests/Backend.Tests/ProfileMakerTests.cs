@@ -189,18 +189,25 @@ namespace Backend.Tests
 		}
 
 		[Fact]
-		public void ActivateCheckBoxWritesIsActive()
+		public void ActivateCheckBoxClickedThreeTimesWritesIsActiveAndTheWindowGoesOn()
 		{
-			Exec("insert into SAMgrAction values (1,'Касса',1,0,3)");
+			Exec("insert into SAMgrAction values (1,'Касса',1,0,3); insert into SAMgrActionFields values (1,'Clients','clientname',0,3)");
+			var seen = new List<string>();
 			Ui(form =>
 			{
 				Open(form);
 				ListViewItem item = Field<ListView>(form, "ctlProfile").Items[0];
-				item.Checked = false;
-				Assert.Equal(0, Convert.ToInt32(Scalar("select IsActive from SAMgrAction")));
-				item.Checked = true;
+				for (int click = 0; click < 3; click++)
+				{
+					// A click on the check box: ItemCheck on the press, MouseUp on the release.
+					item.Checked = !item.Checked;
+					Call(form, "ctlProfile_MouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+					Application.DoEvents();
+					seen.Add(Column("select IsActive || '.' || UpdateNum from SAMgrAction").Single());
+				}
+				Assert.Equal(new[] { "clientname" }, Names(Field<DataGrid>(form, "ctlProfileFields")));
 			});
-			Assert.Equal(new[] { "1.3" }, Column("select IsActive || '.' || UpdateNum from SAMgrAction"));
+			Assert.Equal(new[] { "0.2", "1.3", "0.4" }, seen);
 		}
 
 		[Fact]

@@ -14,14 +14,15 @@ namespace Examples
 	public static class PosBcExample
 	{
 		/// <summary>
-		/// posbc SETTINGS_FILE [--settings]: prints the service's id and name, shows its settings dialog when
-		/// asked, starts it and runs until Enter or Ctrl+C, then stops it.
+		/// posbc SETTINGS_FILE [--settings|--view-settings]: prints the service's id and name, shows its settings
+		/// dialog when asked (--view-settings read-only, as the data server shows them), starts it and runs
+		/// until Enter or Ctrl+C, then stops it.
 		/// </summary>
 		public static int Run(string[] args)
 		{
 			if (args.Length < 1)
 			{
-				Console.Error.WriteLine("usage: Examples.exe posbc SETTINGS_FILE [--settings]");
+				Console.Error.WriteLine("usage: Examples.exe posbc SETTINGS_FILE [--settings|--view-settings]");
 				return 2;
 			}
 			IMDSServiceProvider provider = Create(args[0]);
@@ -30,6 +31,10 @@ namespace Examples
 			if (args.Contains("--settings"))
 			{
 				Console.WriteLine(provider.ServiceSettingsProvider.ShowSettings(false) ? "Настройки сохранены" : "Настройки не изменены");
+			}
+			if (args.Contains("--view-settings"))
+			{
+				provider.ServiceSettingsProvider.ShowSettings(true);
 			}
 			var stopped = new ManualResetEvent(false);
 			provider.RunableService.EndService += (sender, e) =>

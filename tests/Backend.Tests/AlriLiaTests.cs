@@ -207,7 +207,7 @@ namespace Backend.Tests
 		[Fact]
 		public void NoReplyAfterTheRequestIsWrittenEndsTheOperationWithoutSendingItAgain()
 		{
-			YarusTerminal driver = Start(cardDelay: 3500, timeout: 1000, attempts: 3);
+			YarusTerminal driver = Start(cardDelay: 5000, timeout: 1000, attempts: 3);
 			var e = Assert.Throws<DeviceException>(() => Run(driver, TransactionType.Pay, 1m));
 			Assert.Contains("Нет ответа терминала 127.0.0.1:" + _terminal.Port, e.Message);
 			Assert.Contains("Операция могла быть проведена по карте", e.Message);
@@ -228,7 +228,7 @@ namespace Backend.Tests
 		private YarusTerminal Open(int terminalPort, int printerPort, int timeout, int attempts, string blockDiscount, string master)
 		{
 			string mfo = Guid.NewGuid().ToString("N").Substring(0, 8);
-			_folders.Add(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Yarus", mfo));
+			_folders.Add(JournalFolder(mfo));
 			var driver = new YarusTerminal();
 			driver.Parameters = AlriLiaExample.Configure(driver.GetDefaultParameters(PortType.LAN), mfo, printerPort,
 				timeout, attempts, blockDiscount, master);
@@ -237,6 +237,12 @@ namespace Backend.Tests
 			driver.Open(new Port(PortType.LAN, terminalPort, "127.0.0.1"));
 			_drivers.Add(driver);
 			return driver;
+		}
+
+		/// <summary>The driver's folder for the MFO: it appends "Yarus" to the base directory as it is, which under the test host has no trailing separator.</summary>
+		internal static string JournalFolder(string mfo)
+		{
+			return AppDomain.CurrentDomain.BaseDirectory + "Yarus" + Path.DirectorySeparatorChar + mfo;
 		}
 
 		private static PaymentParameters Run(YarusTerminal driver, TransactionType type, decimal sum, PaymentParameters original = null)

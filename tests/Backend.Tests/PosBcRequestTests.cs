@@ -123,36 +123,63 @@ namespace Backend.Tests
 		}
 
 		[Fact]
-		public void TendersUntilPaidPrintTheReceipt()
+		public void CardTendersGoThroughTheBankTerminalAndCashPaysTheRest()
 		{
-			using (PosBcClient client = Start())
+			string mfo = Guid.NewGuid().ToString("N").Substring(0, 8);
+			int terminalPort = 0, slipPort = TestNetwork.FreePort();
+			// The YARUS driver's settings: 3 attempts, its virtual printer port and a journal folder of its own.
+			_host.Configure(s =>
 			{
-				client.Call("AddItem", Req(Item(Milk, "<Quantity>2</Quantity>")));
-				string totals = client.Call("GetTotals", Req()).Single();
-				Assert.Equal(new[] { 179.8m, 179.8m, 0m, 1m }, new[] { "Total", "BalanceDue", "ChangeDue", "TotalItems" }.Select(t => Number(totals, t)));
+				terminalPort = s.BankTerminal.Port.Number;
+				s.BankTerminal.Settings = "4\u001F3\u00038\u001F" + slipPort + "\u00035\u001F" + mfo;
+			});
+			var terminal = new YarusStandIn.TerminalStandIn(terminalPort, slipPort, 0);
+			terminal.Start();
+			_host.Start();
+			try
+			{
+				using (PosBcClient client = _host.Connect())
+				{
+					client.Call("AddItem", Req(Item(Milk, "<Quantity>2</Quantity>")));
+					string totals = client.Call("GetTotals", Req()).Single();
+					Assert.Equal(new[] { 179.8m, 179.8m, 0m, 1m }, new[] { "Total", "BalanceDue", "ChangeDue", "TotalItems" }.Select(t => Number(totals, t)));
 
-				AssertTender(client.Call("AddTender", Req(Tender("Debit", "50.00"))), "Debit", "false", "false", 129.8m);
-				AssertTender(client.Call("AddTender", Req(Tender("Debit", "50.00", true))), "Debit", "true", "false", 179.8m);
-				// A credit amount comes in kopecks.
-				AssertTender(client.Call("AddTender", Req(Tender("Credit", "3000"))), "Credit", "false", "false", 149.8m);
-				AssertTender(client.Call("AddTender", Req(Tender("Cash", "50.00"))), "Cash", "false", "false", 99.8m);
-				AssertTender(client.Call("AddTender", Req(Tender("Cash", "50.00", true))), "Cash", "true", "false", 149.8m);
+					AssertTender(client.Call("AddTender", Req(Tender("Debit", "50.00"))), "Debit", "false", "false", 129.8m);
+					Printed("ОПЛАТА \nСумма: 50.00 (980)");
+					AssertTender(client.Call("AddTender", Req(Tender("Debit", "50.00", true))), "Debit", "true", "false", 179.8m);
+					Printed("ОТМЕНА \nСумма: 50.00 (980)");
+					// A credit amount comes in kopecks.
+					AssertTender(client.Call("AddTender", Req(Tender("Credit", "3000"))), "Credit", "false", "false", 149.8m);
+					Printed("Сумма: 30.00 (980) \nКарта: 411111******1111 \nUN: 3");
 
-				List<string> paid = client.Call("AddTender", Req(Tender("Cash", "150.00")));
-				Assert.Equal(new[] { "EVENT:TotalsEvent", "EVENT:TransactionStatusEvent", "RESP:AddTenderResponse" }, paid.Select(Kind));
-				Assert.Equal("TRANSACTION_END", Value(paid[1], "Status"));
-				AssertTender(paid, "Cash", "false", "true", 0m);
-				Assert.Equal(0.2m, Number(paid.Last(), "Change"));
-				string printed = File.ReadAllText(_host.PrinterFile);
-				Assert.Contains("  2 x 89.90                      =179.80", printed);
-				Assert.DoesNotContain("БАНКОВСКАЯ КАРТА                   50.00", printed);
-				Assert.Contains("БАНКОВСКАЯ КАРТА                   30.00", printed);
-				Assert.Contains("НАЛИЧНЫЕ                          150.00", printed);
-				Assert.Contains("СДАЧА                               0.20", printed);
+					terminal.Stop();
+					string refused = client.Call("AddTender", Req(Tender("Debit", "20.00"))).Single();
+					Assert.Equal("ERROR", Value(refused, "ErrorCode"));
+					Assert.Contains("Нет связи с терминалом 127.0.0.1:" + terminalPort, Value(refused, "Message"));
 
-				List<string> terminate = client.Call("Terminate", Req("<VoidTransaction>true</VoidTransaction>"));
-				Assert.Equal(new[] { "EVENT:TransactionStatusEvent", "EVENT:POSReceiptEvent", "EVENT:TotalsEvent", "RESP:TerminateResponse" }, terminate.Select(Kind));
-				Assert.Equal("TRANSACTION_VOID", Value(terminate[0], "Status"));
+					AssertTender(client.Call("AddTender", Req(Tender("Cash", "50.00"))), "Cash", "false", "false", 99.8m);
+					AssertTender(client.Call("AddTender", Req(Tender("Cash", "50.00", true))), "Cash", "true", "false", 149.8m);
+					List<string> paid = client.Call("AddTender", Req(Tender("Cash", "150.00")));
+					Assert.Equal(new[] { "EVENT:TotalsEvent", "EVENT:TransactionStatusEvent", "RESP:AddTenderResponse" }, paid.Select(Kind));
+					Assert.Equal("TRANSACTION_END", Value(paid[1], "Status"));
+					AssertTender(paid, "Cash", "false", "true", 0m);
+					Assert.Equal(0.2m, Number(paid.Last(), "Change"));
+					string printed = File.ReadAllText(_host.PrinterFile);
+					Assert.Contains("  2 x 89.90                      =179.80", printed);
+					Assert.DoesNotContain("БАНКОВСКАЯ КАРТА                   50.00", printed);
+					Assert.Contains("БАНКОВСКАЯ КАРТА                   30.00", printed);
+					Assert.Contains("НАЛИЧНЫЕ                          150.00", printed);
+					Assert.Contains("СДАЧА                               0.20", printed);
+
+					List<string> terminate = client.Call("Terminate", Req("<VoidTransaction>true</VoidTransaction>"));
+					Assert.Equal(new[] { "EVENT:TransactionStatusEvent", "EVENT:POSReceiptEvent", "EVENT:TotalsEvent", "RESP:TerminateResponse" }, terminate.Select(Kind));
+					Assert.Equal("TRANSACTION_VOID", Value(terminate[0], "Status"));
+				}
+			}
+			finally
+			{
+				terminal.Stop();
+				Directory.Delete(AlriLiaTests.JournalFolder(mfo), true);
 			}
 		}
 
@@ -245,6 +272,16 @@ namespace Backend.Tests
 				Assert.Equal(10.1m, Number(paid.Last(), "Change"));
 				Assert.Contains("Молоко 1л", File.ReadAllText(Path.Combine(later, "printer.txt")));
 			}
+		}
+
+		/// <summary>The terminal's slips reach the printer through the driver's virtual printer: waits up to 5 s for the text.</summary>
+		private void Printed(string text)
+		{
+			for (int i = 0; i < 100 && !(File.Exists(_host.PrinterFile) && File.ReadAllText(_host.PrinterFile).Replace("\r", "").Contains(text)); i++)
+			{
+				System.Threading.Thread.Sleep(50);
+			}
+			Assert.Contains(text, File.ReadAllText(_host.PrinterFile).Replace("\r", ""));
 		}
 
 		private PosBcClient Start()

@@ -45,6 +45,9 @@ namespace Backend.Tests
 				f => IsMessageBox(f) && Answer(f, warnings),
 				f => f is SettingsForm && Click(Fill(f, "ctlServerPort", port.ToString()), "buttonPrinterSetting"),
 				f => f is DeviceSettingsForm && ChoosePrinter((DeviceSettingsForm)f, printerFile),
+				// A parameter value with braces is kept as it is.
+				f => f is SettingsForm && Click(f, "buttonBankTerminalSetting"),
+				f => f is DeviceSettingsForm && SetFirstParameter(f, "Bank {V5}"),
 				f => f is SettingsForm && Click(f, "buttonOk")
 			});
 
@@ -64,7 +67,32 @@ namespace Backend.Tests
 			Assert.Equal("1\u001F" + printerFile, settings.Printer.Settings);
 			Assert.Equal("YARUS", settings.BankTerminal.DeviceName);
 			Assert.Equal("127.0.0.1", settings.BankTerminal.Port.IPAddress);
+			Assert.StartsWith("1\u001FBank {V5}\u0003", settings.BankTerminal.Settings);
 			Assert.Null(settings.BonusTerminal);
+		}
+
+		[Fact]
+		public void ReadOnlySettingsShowTheSavedValuesAndCloseWithCancel()
+		{
+			_host.Configure(s => { });
+			var shown = new List<string>();
+			var steps = new Queue<Func<Form, bool>>(new Func<Form, bool>[]
+			{
+				f =>
+				{
+					if (!(f is SettingsForm))
+						return false;
+					shown.AddRange(new[] { "ctlServerPort", "groupBoxLocalCashProfile", "buttonOk", "buttonCancel" }
+						.Select(name => f.Controls.Find(name, true).Single()).Select(c => c.Text + ":" + c.Enabled + ":" + c.Visible));
+					// A Cancel that takes no click would leave the dialog open: then it is closed here.
+					if (!f.Controls.Find("buttonCancel", true).Single().Enabled)
+						f.BeginInvoke((Action)f.Close);
+					return Click(f, "buttonCancel");
+				}
+			});
+
+			Assert.False(RunDialogs(() => _host.Provider.ServiceSettingsProvider.ShowSettings(true), steps));
+			Assert.Equal(new[] { _host.ServicePort + ":False:True", ":False:True", "Принять:True:False", "Отменить:True:True" }, shown);
 		}
 
 		[Fact]
@@ -167,6 +195,12 @@ namespace Backend.Tests
 			texts.Add((string)messageBox.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(messageBox));
 			messageBox.BeginInvoke((Action)(() => messageBox.DialogResult = DialogResult.Yes));
 			return true;
+		}
+
+		private static bool SetFirstParameter(Form form, string value)
+		{
+			((DataGridView)form.Controls.Find("gridParameters", true).Single()).Rows[0].Cells[1].Value = value;
+			return Click(form, "buttonOk");
 		}
 
 		private static bool ChoosePrinter(DeviceSettingsForm form, string file)

@@ -27,9 +27,9 @@ namespace ServerPosBcService.Settings
 		public DialogResult Execute(SettingsMain settingsMain, bool isReadonly)
 		{
 			_settingsMain = settingsMain;
-			// In read-only mode every control is disabled and OK is hidden, so nothing is saved on
-			// close.
-			Enabled = !isReadonly;
+			// In read-only mode the settings' controls are disabled and OK is hidden, so nothing is
+			// saved on close; Cancel still closes the form.
+			groupBoxLocalCashProfile.Enabled = !isReadonly;
 			this.buttonOk.Visible = !isReadonly;
 			_cashProfileList = settingsMain.GetCashProfileList();
 			// DataSource must be set before InitControls, because SelectedValue is matched against
@@ -184,7 +184,7 @@ namespace ServerPosBcService.Settings
 						{
 							parameters += "\u0003";
 						}
-						parameters += string.Format(string.Format("{0}{1}{2}", param.Key, '\u001F', param));
+						parameters += string.Format("{0}{1}{2}", param.Key, '\u001F', param);
 					}
 					_settingsMain.Printer.Settings = parameters;
 					ctlPrinterInfo.Text = _settingsMain.Printer.DeviceFullName;
@@ -221,7 +221,7 @@ namespace ServerPosBcService.Settings
 						{
 							parameters += "\u0003";
 						}
-						parameters += string.Format(string.Format("{0}{1}{2}", param.Key, '\u001F', param));
+						parameters += string.Format("{0}{1}{2}", param.Key, '\u001F', param);
 					}
 					_settingsMain.BankTerminal.Settings = parameters;
 					ctlBankTerminalInfo.Text = _settingsMain.BankTerminal.DeviceFullName;
@@ -270,7 +270,7 @@ namespace ServerPosBcService.Settings
 						{
 							parameters += "\u0003";
 						}
-						parameters += string.Format(string.Format("{0}{1}{2}", param.Key, '\u001F', param));
+						parameters += string.Format("{0}{1}{2}", param.Key, '\u001F', param);
 					}
 					_settingsMain.BonusTerminal.Settings = parameters;
 					ctlBonusTerminalInfo.Text = _settingsMain.BonusTerminal.DeviceFullName;

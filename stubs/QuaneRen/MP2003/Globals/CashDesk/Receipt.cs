@@ -1,12 +1,16 @@
 // Stand-in for the host platform's cash-desk receipt (QuaneRen.MP2003.Globals.CashDesk.Receipt): one
 // receipt at a time with its items (piece and weight goods from the database), a discount card, its
-// payments and change; paid in full it prints on the profile's printer and closes. Payments and
-// printing are synchronous; errors are reported through the domain's messages inside the failing call.
+// payments and change; paid in full it prints on the profile's printer and closes. Card payments and
+// their voids go through the profile's bank terminal. Payments and printing are synchronous; errors are
+// reported through the domain's messages inside the failing call.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using QuaneRen.Devices;
+using QuaneRen.Devices.BankTerminals;
 using QuaneRen.Globals.Units;
+using QuaneRen.MP2003.CashDesk.CashDeskSys;
 using QuaneRen.MP2003.CashDesk.CashDeskSys.Domain;
 using QuaneRen.MP2003.CashDesk.Globals.CashProfile;
 
@@ -56,11 +60,8 @@ namespace QuaneRen.MP2003.Globals.CashDesk
 		/// <summary>The text of the last failed print, until ResetPrintErrorInfo.</summary>
 		public string PrintErrorInfo { get; private set; } = "";
 
-		/// <summary>No terminal is driven here, so there is never a terminal error.</summary>
-		public string BankTerminalErrorMessage
-		{
-			get { return ""; }
-		}
+		/// <summary>Why the bank terminal refused the last card operation; empty when it did not.</summary>
+		public string BankTerminalErrorMessage { get; private set; } = "";
 
 		/// <summary>The stand-in asks no payment question.</summary>
 		public string PaymentQuestion
@@ -185,11 +186,12 @@ namespace QuaneRen.MP2003.Globals.CashDesk
 		}
 
 		/// <summary>
-		/// Adds a payment of the current type; a card payment goes through the host's terminal call and may
-		/// not exceed the rest. Once nothing is left to pay, the receipt is printed.
+		/// Adds a payment of the current type; a card payment may not exceed the rest and is made on the
+		/// bank terminal first, which may refuse it. Once nothing is left to pay, the receipt is printed.
 		/// </summary>
 		public void Payment(Money sum, object currency, object paymentParameters, object extData)
 		{
+			BankTerminalErrorMessage = "";
 			if (!CheckOpen())
 			{
 				return;
@@ -214,7 +216,15 @@ namespace QuaneRen.MP2003.Globals.CashDesk
 				var payment = new PaymentData(CurrentPaymentType, sum);
 				if (CurrentPaymentType != CashDeskPaymentType.Cash && CurrentPaymentType != CashDeskPaymentType.Bonus)
 				{
-					DomainCommon.BankTerminalPayment(payment);
+					try
+					{
+						payment.CardPaymentParameters = DeviceManager.GetUniqueInstance().ExecuteBankTransaction(sum, null, TransactionType.Pay);
+					}
+					catch (DeviceException ex)
+					{
+						BankTerminalErrorMessage = ex.Message;
+						return;
+					}
 				}
 				_payments.Add(payment);
 			}
@@ -224,12 +234,13 @@ namespace QuaneRen.MP2003.Globals.CashDesk
 			}
 		}
 
-		/// <summary>Cancels every payment.</summary>
+		/// <summary>Cancels every payment; a card payment that the terminal does not void stays.</summary>
 		public void CancelPayment()
 		{
+			BankTerminalErrorMessage = "";
 			if (CheckOpen())
 			{
-				_payments.Clear();
+				_payments.RemoveAll(VoidAtTerminal);
 			}
 		}
 
@@ -270,15 +281,23 @@ namespace QuaneRen.MP2003.Globals.CashDesk
 		{
 		}
 
-		/// <summary>Drops the payments and closes the receipt unprinted; not while it prints.</summary>
+		/// <summary>
+		/// Drops the payments and closes the receipt unprinted; not while it prints, nor while a card
+		/// payment is left that the terminal does not void.
+		/// </summary>
 		public bool CancelReceipt()
 		{
+			BankTerminalErrorMessage = "";
 			if (IsPrinting)
 			{
 				Error("Идет печать чека, отменить его нельзя");
 				return false;
 			}
-			_payments.Clear();
+			_payments.RemoveAll(VoidAtTerminal);
+			if (_payments.Count > 0)
+			{
+				return false;
+			}
 			IsOpen = false;
 			CashDeskDomainService.GetUniqueInstance().CountCancelledReceipt();
 			return true;
@@ -306,6 +325,7 @@ namespace QuaneRen.MP2003.Globals.CashDesk
 
 		private void CancelPayment(PaymentData paymentData, CashierPermissions permission, params CashDeskPaymentType[] types)
 		{
+			BankTerminalErrorMessage = "";
 			if (!types.Contains(paymentData.PaymentType) || !CheckOpen())
 			{
 				return;
@@ -315,7 +335,34 @@ namespace QuaneRen.MP2003.Globals.CashDesk
 				Error("Нет прав на отмену оплаты");
 				return;
 			}
-			_payments.Remove(paymentData);
+			if (VoidAtTerminal(paymentData))
+			{
+				_payments.Remove(paymentData);
+			}
+		}
+
+		/// <summary>
+		/// Voids a card payment on the bank terminal through the parameters that its payment gave back; false,
+		/// with the terminal's reason, when the terminal refuses. Other payments need no terminal.
+		/// </summary>
+		private bool VoidAtTerminal(PaymentData paymentData)
+		{
+			PaymentParameters parameters = paymentData.CardPaymentParameters;
+			if (parameters == null)
+			{
+				return true;
+			}
+			parameters.IsCancelPayment = true;
+			try
+			{
+				DeviceManager.GetUniqueInstance().ExecuteBankTransaction(paymentData.Sum, parameters, TransactionType.CancelPayment);
+				return true;
+			}
+			catch (DeviceException ex)
+			{
+				BankTerminalErrorMessage = ex.Message;
+				return false;
+			}
 		}
 
 		private void Print()

@@ -26,14 +26,19 @@ namespace Examples
 				using (var reader = new StreamReader(api.GETSTREAM("/cgi/state")))
 					Console.WriteLine("GETSTREAM /cgi/state: {0}", reader.ReadToEnd());
 				Console.WriteLine("POST /cgi/logo (image/bmp): {0}", api.POST("/cgi/logo", Bitmap(4, 2)));
+				Console.WriteLine("GetUnautorization /cgi/state: {0}", api.GetUnautorization("/cgi/state") ?? "null");
+				return 0;
 			}
 			catch (WebException e)
 			{
 				Console.WriteLine("refused: {0}", e.Message);
 				return 1;
 			}
-			Console.WriteLine("GetUnautorization /cgi/state: {0}", api.GetUnautorization("/cgi/state") ?? "null");
-			return 0;
+			finally
+			{
+				// Keep-alive connections still open on the thread pool can make Mono abort at exit.
+				ServicePointManager.FindServicePoint(new Uri("http://" + args[0])).CloseConnectionGroup("");
+			}
 		}
 
 		public static int Discover(string[] args)

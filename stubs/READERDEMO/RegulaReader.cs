@@ -1,6 +1,6 @@
 // Stand-in for the document reader's SDK (READERDEMO): no reader on a wire; a folder that ScanFolder names
 // stands for the reader's window. Each XML document dropped there as *.xml is one scanned document: the reader
-// raises its text once as a type-15 result on its own thread, then deletes the file.
+// deletes the file and raises its text once as a type-15 result on its own thread.
 using System;
 using System.IO;
 using System.Threading;
@@ -57,9 +57,10 @@ namespace READERDEMO
 						Array.Sort(paths, StringComparer.Ordinal);
 						foreach (string path in paths)
 						{
+							// Deleted first: a host that closes the reader as soon as the result comes must not get it again.
 							string xml = File.ReadAllText(path);
-							ResultReadyXml?.Invoke(FieldAnalysisXml, xml);
 							File.Delete(path);
+							ResultReadyXml?.Invoke(FieldAnalysisXml, xml);
 						}
 					}
 				}

@@ -23,9 +23,9 @@ namespace NextMGP800TL
         /// </summary>
         private const string searchRequest = "M-SEARCH * HTTP/1.1\r\n" +
                                             "HOST: {0}:{1}\r\n" +
-                                            "ST:\"{3}\"\r\n" +
+                                            "ST: {3}\r\n" +
                                             "MAN:\"ssdp:discover\"\r\n" +
-                                            "MX: {2}\r\n";
+                                            "MX: {2}\r\n\r\n";
 
         private const string multicastIP = "239.255.255.250";
         private const int multicastPort = 1900;
@@ -87,7 +87,8 @@ namespace NextMGP800TL
             // One datagram is sent; a larger sendCount repeats the send on each completion.
             sendCount = 1;
             socketClosed = false;
-            socket.SendToAsync(sendEvent);
+            if (!socket.SendToAsync(sendEvent))
+                OnSocketSendEventCompleted(socket, sendEvent);
 
             while (!socketClosed)
                 System.Threading.Thread.Sleep(200);
@@ -110,8 +111,8 @@ namespace NextMGP800TL
             {
                 if (--sendCount > 0)
                 {
-                    if (!socketClosed)
-                        socket.SendToAsync(e);
+                    if (!socketClosed && !socket.SendToAsync(e))
+                        OnSocketSendEventCompleted(sender, e);
                 }
                 else
                 {
@@ -121,7 +122,8 @@ namespace NextMGP800TL
                     socket.ReceiveBufferSize = MaxResultSize;
                     Byte[] ReceiveBytes = new byte[MaxResultSize];
                     e.SetBuffer(ReceiveBytes, 0, MaxResultSize);
-                    socket.ReceiveFromAsync(e);
+                    if (!socket.ReceiveFromAsync(e))
+                        OnSocketSendEventCompleted(sender, e);
                 }
             }
             else if (e.LastOperation == System.Net.Sockets.SocketAsyncOperation.ReceiveFrom)
@@ -132,18 +134,25 @@ namespace NextMGP800TL
                 // equal. Replies other than 200 OK are skipped but receiving continues.
                 if (s.StartsWith("HTTP/1.1 200 OK", StringComparison.InvariantCultureIgnoreCase))
                     AddDevice(response);
-                if (!socketClosed)
-                    socket.ReceiveFromAsync(e);
+                try
+                {
+                    if (!socketClosed && !socket.ReceiveFromAsync(e))
+                        OnSocketSendEventCompleted(sender, e);
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The timer closed the socket after the check: the search is over.
+                }
             }
         }
 
         private void AddDevice(string response)
         {
             var dict = response != null ? ParseSSDPResponse(response) : null;
-            if (dict != null)
+            if (dict != null && dict.ContainsKey("location"))
             {
-                // Takes the first dotted quad in the location value. A reply with no location key
-                // throws KeyNotFoundException on the socket callback thread.
+                // Takes the first dotted quad in the location value; a reply with no location key
+                // is skipped.
                 var ip = new Regex(@"\b\d{1,3}\.\d{1,3}\.\d{1,3}\.\d{1,3}\b").Match(dict["location"]).ToString();
                 // Duplicate addresses are dropped, keeping one entry per device.
                 if (!ipList.Contains(ip))

@@ -43,26 +43,27 @@ namespace NextPrinter
             }
         }
 
-        /// <summary>The ST of an M-SEARCH with MAN "ssdp:discover", without quotes; null for anything else.</summary>
+        /// <summary>The ST of an M-SEARCH with MAN "ssdp:discover" (quoted, ST not) whose headers end with a blank line;
+        /// null for anything else.</summary>
         private static string SearchTarget(string request)
         {
             var reader = new StringReader(request);
             if (reader.ReadLine() != "M-SEARCH * HTTP/1.1")
                 return null;
             string line, target = null, man = null;
-            while ((line = reader.ReadLine()) != null)
+            while ((line = reader.ReadLine()) != null && line != "")
             {
                 var p = line.IndexOf(':');
                 if (p < 1)
                     continue;
                 var name = line.Substring(0, p).Trim().ToUpperInvariant();
-                var value = line.Substring(p + 1).Trim().Trim('"');
+                var value = line.Substring(p + 1).Trim();
                 if (name == "ST")
                     target = value;
                 else if (name == "MAN")
                     man = value;
             }
-            return man == "ssdp:discover" ? target : null;
+            return man == "\"ssdp:discover\"" && line == "" ? target : null;
         }
     }
 }

@@ -115,12 +115,18 @@ namespace Backend.Tests
 		public void DiscoveryFindsEachAnsweringPrinterOnce()
 		{
 			// Only inside a network namespace of its own, with loopback and a multicast route, never on this machine's network.
+			// Besides the printers, a device answers 200 OK with no LOCATION: it is skipped.
 			string dir = AppDomain.CurrentDomain.BaseDirectory;
 			string responder = "mono '" + Path.Combine(dir, "NextPrinter.exe") + "' ssdp";
 			string script = "ip link set lo up && ip route add 224.0.0.0/4 dev lo || exit 9; "
-				+ responder + " 127.0.0.2 & a=$!; " + responder + " 127.0.0.3 & b=$!; " + responder + " 127.0.0.3 & c=$!; sleep 1; "
-				+ "mono '" + Path.Combine(dir, "Examples.exe") + "' next-discover '' 1; kill $a $b $c";
-			var start = new ProcessStartInfo("unshare", "-n sh -c \"" + script + "\"")
+				+ responder + " 127.0.0.2 & a=$!; " + responder + " 127.0.0.3 & b=$!; " + responder + " 127.0.0.3 & c=$!; "
+				+ "python3 -c \"import socket as k;s=k.socket(2,2);s.setsockopt(1,2,1);s.bind(('',1900));"
+				+ "s.setsockopt(0,35,k.inet_aton('239.255.255.250')+k.inet_aton('127.0.0.1'));d,a=s.recvfrom(999);"
+				+ "s.sendto(b'HTTP/1.1 200 OK\\r\\nST: upnp:rootdevice\\r\\n\\r\\n',a)\" & d=$!; sleep 1; "
+				+ "mono '" + Path.Combine(dir, "Examples.exe") + "' next-discover '' 1; kill $a $b $c $d";
+			string file = Path.GetTempFileName();
+			File.WriteAllText(file, script);
+			var start = new ProcessStartInfo("unshare", "-n sh '" + file + "'")
 			{
 				UseShellExecute = false,
 				RedirectStandardOutput = true
@@ -132,6 +138,7 @@ namespace Backend.Tests
 				var found = output.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("127.")).OrderBy(l => l);
 				Assert.Equal(new[] { "127.0.0.2", "127.0.0.3" }, found);
 			}
+			File.Delete(file);
 		}
 	}
 }

@@ -46,13 +46,12 @@ namespace NextMGP800TL.JSONEntitys.OutType
         public IList<Err> Err { get; set; }
 
         /// <summary>
-        /// Throws NullReferenceException when "err" was absent from the JSON, since Err is then
-        /// null.
+        /// Gives an empty string when "err" was absent from the JSON, since Err is then null.
         /// </summary>
         public override string ToString()
         {
             string result = "";
-            foreach (var i in Err)
+            foreach (var i in Err ?? new List<Err>())
             {
                 result += i.ToString() + " ";
             }

@@ -1596,10 +1596,10 @@ namespace QuaneRen.MP2003.ProfileMaker
 
         mpDatabase.UpdateDir(actionTable);
 
-        // The new item is appended last, so the selection step below picks it.
-        AddProfItem(row);
         SetUpdateNumForDataSyncDirs(SyncConst.SAMgrAction.TableName, actionNum);
         mpDatabase.EndTransaction(true);
+        // The new item is appended last, so the selection step below picks it.
+        AddProfItem(row);
 
         ctlProfile.Items[ctlProfile.Items.Count - 1].Selected = true;
         UpdateProfile();
@@ -1846,6 +1846,7 @@ namespace QuaneRen.MP2003.ProfileMaker
       {
         Log.Write(ex);
         mpDatabase.EndTransaction(false);
+        e.NewValue = e.CurrentValue;
         MPMessage.ShowErrorEx(CultureStrings.GetString(MessageID.Message_34), ex);
       }
     }

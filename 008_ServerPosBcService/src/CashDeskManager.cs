@@ -82,9 +82,9 @@ namespace ServerPosBcService
                 var ep = new IPEndPoint(IPAddress.Parse(ipAddress), port);
                 _server = new TcpListener(ep);
                 _server.Start();
+                _isRun = true;
                 // Устанавливаем обработчики асинхронной смены подключения.
                 _server.BeginAcceptTcpClient(OnAcceptTcpClient, _server);
-                _isRun = true;
             }
         }
 

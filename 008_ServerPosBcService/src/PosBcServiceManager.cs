@@ -117,6 +117,11 @@ namespace ServerPosBcService
                 {
                     Log.Write(ex, this);
                     _dataBase?.Close();
+                    if (_domainCommon != null)
+                    {
+                        CashDeskDomainService.GetUniqueInstance().ShowMessage -= _domainCommon.OnShowMessage;
+                        CashDeskDomainService.GetUniqueInstance().RunAction -= _domainCommon.OnRunAction;
+                    }
 
                     _serviceEndEvent?.Invoke(this, new SafeThread.EndEventArgs(true, ex));
                     throw;

@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
+using System.Xml.Serialization;
+using ServerPosBcService.PosBcMessages.Request;
 using Xunit;
 
 namespace Backend.Tests
@@ -218,6 +220,19 @@ namespace Backend.Tests
 				Assert.Equal(0m, Number(suspended[2], "TenderApplied"));
 				Assert.Null(Value(suspended.Last(), "ErrorCode"));
 				Assert.Equal(notActive, Value(client.Call("Suspend", Req(), element: "SuspendTransactionRequest").Single(), "ErrorCode"));
+			}
+		}
+
+		[Fact]
+		public void OptionalFlagsOfARequestAreWrittenOnlyWhenSet()
+		{
+			foreach (object request in new object[] { new ReprintReceiptsRequestResult(), new SuspendTransactionRequestResult(),
+				new TerminateRequestResult { DestroySession = true }, new VoidLastItemRequestResult() })
+			{
+				var writer = new StringWriter();
+				new XmlSerializer(request.GetType()).Serialize(writer, request);
+				Assert.DoesNotContain("nil", writer.ToString());
+				Assert.Equal(request is TerminateRequestResult, writer.ToString().Contains("<DestroySession>true</DestroySession>"));
 			}
 		}
 

@@ -112,10 +112,9 @@ namespace ServerPosBcService.Settings
 				return (false);
 			}
 
-			// The length check counts the untrimmed text, while FormClosing saves the trimmed
-			// value.
+			// The length check counts the trimmed text, the value that FormClosing saves.
 			if (string.IsNullOrEmpty(this.ctlCashierPsw.Text.Trim())
-				|| this.ctlCashierPsw.Text.Length < 4)
+				|| this.ctlCashierPsw.Text.Trim().Length < 4)
 			{
 				MPMessage.YesNoWarning(CultureStrings.InvalidCashierPsw);
 				return (false);

@@ -40,12 +40,12 @@ namespace ServerPosBcService.PosBcMessages.Event
 
         /// <summary>
         /// Two-digit year and 24-hour time without seconds; for example, 5 Mar 2024 14:07 gives
-        /// "240305" and "14:07". This uses the current culture's calendar.
+        /// "240305" and "14:07", in the Gregorian calendar whatever the culture.
         /// </summary>
         public void SetDateTime(DateTime dateTime)
         {
-            Date = dateTime.ToString("yyMMdd");
-            Time = dateTime.ToString("HH:mm");
+            Date = dateTime.ToString("yyMMdd", System.Globalization.CultureInfo.InvariantCulture);
+            Time = dateTime.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>

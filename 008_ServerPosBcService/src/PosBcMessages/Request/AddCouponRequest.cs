@@ -32,15 +32,23 @@ namespace ServerPosBcService.PosBcMessages.Request
         /// </summary>
         [XmlElement("DepartmentNumber")]
         public int? DepartmentNumber { get; set; }
+
+        public bool ShouldSerializeDepartmentNumber() => DepartmentNumber.HasValue;
         
         [XmlElement("Quantity")]
         public decimal? Quantity { get; set; }
+
+        public bool ShouldSerializeQuantity() => Quantity.HasValue;
         
         [XmlElement("Amount")]
         public decimal? Amount { get; set; }
 
+        public bool ShouldSerializeAmount() => Amount.HasValue;
+
         [XmlElement("VoidFlag")]
         public bool? VoidFlag { get; set; }
+
+        public bool ShouldSerializeVoidFlag() => VoidFlag.HasValue;
     }
 
     /// <summary>

@@ -23,6 +23,8 @@ namespace ServerPosBcService.PosBcMessages.Request
         /// </summary>
         [XmlElement("Index")]
         public int? Index { get; set; }
+
+        public bool ShouldSerializeIndex() => Index.HasValue;
         
         [XmlElement("Section")]
         public string Section { get; set; }

@@ -39,6 +39,8 @@ namespace ServerPosBcService.PosBcMessages.Request
         /// </summary>
         [XmlElement("CashBackAmount")]
         public decimal? CashBackAmount { get; set; }
+
+        public bool ShouldSerializeCashBackAmount() => CashBackAmount.HasValue;
     }
 
     public class Debit : Tender

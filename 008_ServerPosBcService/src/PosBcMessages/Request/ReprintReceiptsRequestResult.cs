@@ -13,6 +13,8 @@ namespace ServerPosBcService.PosBcMessages.Request
         [XmlElement("ReverseTransactionIndex")]
         public int? ReverseTransactionIndex { get; set; }
 
+        public bool ShouldSerializeReverseTransactionIndex() => ReverseTransactionIndex.HasValue;
+
         [XmlElement("Type")]
         public string Type { get; set; }   
     }

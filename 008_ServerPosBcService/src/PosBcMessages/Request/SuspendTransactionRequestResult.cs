@@ -9,5 +9,7 @@ namespace ServerPosBcService.PosBcMessages.Request
         /// </summary>
         [XmlElement("VoidTenders")]
         public bool? VoidTenders { get; set; }
+
+        public bool ShouldSerializeVoidTenders() => VoidTenders.HasValue;
     }
 }

@@ -10,7 +10,11 @@ namespace ServerPosBcService.PosBcMessages.Request
         [XmlElement("VoidTransaction")]
         public bool? VoidTransaction { get; set; }
 
+        public bool ShouldSerializeVoidTransaction() => VoidTransaction.HasValue;
+
         [XmlElement("DestroySession")]
         public bool? DestroySession { get; set; }
+
+        public bool ShouldSerializeDestroySession() => DestroySession.HasValue;
     }
 }

@@ -9,5 +9,7 @@ namespace ServerPosBcService.PosBcMessages.Request
         /// </summary>
         [XmlElement("CleanVoidFlag")]
         public bool? CleanVoidFlag { get; set; }
+
+        public bool ShouldSerializeCleanVoidFlag() => CleanVoidFlag.HasValue;
     }
 }

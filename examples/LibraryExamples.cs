@@ -29,7 +29,6 @@ namespace Examples
 		public static int LoyExt(string[] args)
 		{
 			var info = new LoyExtInfo(args[0]);
-			info.Value = args[0];
 			foreach (string value in info.ChildValues)
 				Console.WriteLine(value);
 			return 0;

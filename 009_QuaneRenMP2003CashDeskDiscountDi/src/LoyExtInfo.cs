@@ -13,9 +13,8 @@ namespace QuaneRen.MP2003.CashDesk.Discount.DiscParser.ConditionNode
         /// <param name="value">Значение элемента.</param>
         public LoyExtInfo(string value)
         {
-            // Assigns the field directly, so ChildValues stays null until Value is set through the
-            // property.
-            _value = value;
+            // Goes through the property, so ChildValues is parsed from the value at once.
+            Value = value;
         }
 
         public string Value

@@ -36,23 +36,23 @@ namespace Backend.Tests
 		[Fact]
 		public void ExtInfoValueSplitsOnSeparatorsAndTrimsOnlyTheOuterSpaces()
 		{
-			var info = new LoyExtInfo(null) { Value = " a::b : c " };
+			var info = new LoyExtInfo("x") { Value = " a::b : c " };
 			Assert.Equal(new[] { "a", "b ", " c" }, info.ChildValues);
 		}
 
 		[Fact]
 		public void ExtInfoValueOfSeparatorsAndSpacesGivesNoChildValues()
 		{
-			var info = new LoyExtInfo(null) { Value = "  ::  " };
+			var info = new LoyExtInfo("x") { Value = "  ::  " };
 			Assert.Empty(info.ChildValues);
 		}
 
 		[Fact]
-		public void ExtInfoValueGivenToTheConstructorLeavesChildValuesUnset()
+		public void ExtInfoValueGivenToTheConstructorIsSplitAtOnce()
 		{
 			var info = new LoyExtInfo("a:b");
 			Assert.Equal("a:b", info.Value);
-			Assert.Null(info.ChildValues);
+			Assert.Equal(new[] { "a", "b" }, info.ChildValues);
 		}
 	}
 }

@@ -82,7 +82,7 @@ namespace RegulaReader
         private string _message = string.Empty;
         /// <summary>
         /// Scanner result callback. Only result type 15 is parsed; all other types are ignored. Any
-        /// parse or conversion failure is swallowed, leaving _message as built so far.
+        /// parse or conversion failure is swallowed and leaves no message.
         /// </summary>
         void OnResultReadyXml(int atype, object resultxml)
         {
@@ -143,6 +143,8 @@ namespace RegulaReader
             }
             catch
             {
+                lock (_guard)
+                    _message = string.Empty;
             }
         }
 

@@ -275,6 +275,7 @@ namespace AdditionalScreen
                 // OpenSubKey returns null when the key does not exist yet, so it is created then.
                 if (key == null) key = Registry.CurrentUser.CreateSubKey(registryPath);
                 key.SetValue("CashDesk.exe", 11000);
+                key.Close();
             }
 
             //PAYMENTS

@@ -84,10 +84,9 @@ namespace QuaneRen.Devices.Scales.Tiger
 
             // Задание параметра - цена или тара, - в виде 6-разрядного числа.
             String pstr = param.ToString(System.Globalization.CultureInfo.InvariantCulture);
-            // Values over six digits keep their first six digits, so 1234567 is sent as 123456,
-            // not clipped to 999999.
+            // Values over six digits do not fit the field and are refused.
             if (pstr.Length > 6)
-                pstr = pstr.Substring(0, 6);
+                throw new ArgumentOutOfRangeException(nameof(param));
             pstr = new string('0', 6 - pstr.Length) + pstr;
             for (int i = 0; i < pstr.Length; i++)
             {
@@ -144,10 +143,10 @@ namespace QuaneRen.Devices.Scales.Tiger
             }
 
             uint value;
-            // A reply that is not a number returns 0, the same as a real zero total.
+            // A reply that is not a number is refused like an incomplete one.
             if (!uint.TryParse(strval, out value))
             {
-                return 0;
+                throw new DeviceException(TigerStrings.GetString(4));
             }
             return value;
         }

@@ -46,15 +46,16 @@ namespace Backend.Tests
 		}
 
 		[Fact]
-		public void ValuesGoAsSixDigitsLeastSignificantFirstAndLongerOnesKeepTheirFirstSix()
+		public void ValuesGoAsSixDigitsLeastSignificantFirstAndLongerOnesAreRefused()
 		{
 			using (var line = new PtyPair())
 			using (var far = new FileStream(line.Far, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 			{
 				var protocol = new TigerScaleInputProtocol();
 				protocol.Connect(new Port(PortType.EmulatorCOM, 0, line.Near));
-				protocol.SendCommand(TigerScaleInputProtocol.Command.SetPrice, 1234567);
+				protocol.SendCommand(TigerScaleInputProtocol.Command.SetPrice, 123456);
 				Assert.Equal(new byte[] { 0, 0, 2, (byte)'6', (byte)'5', (byte)'4', (byte)'3', (byte)'2', (byte)'1' }, Read(far, 9));
+				Assert.Throws<ArgumentOutOfRangeException>(() => protocol.SendCommand(TigerScaleInputProtocol.Command.SetPrice, 1234567));
 				protocol.SendCommand(TigerScaleInputProtocol.Command.SetTare, 1234);
 				Assert.Equal(new byte[] { 0, 0, 1, (byte)'4', (byte)'3', (byte)'2', (byte)'1', (byte)'0', (byte)'0' }, Read(far, 9));
 				protocol.Disconnect();
@@ -62,7 +63,7 @@ namespace Backend.Tests
 		}
 
 		[Fact]
-		public void ReplyIsReadReversedANonNumberGivesZeroAndAShortOneIsIncomplete()
+		public void ReplyIsReadReversedAndANonNumberOrAShortOneIsRefused()
 		{
 			using (var line = new PtyPair())
 			// Two streams: Mono's FileStream writes its read buffer back out when one stream does both.
@@ -72,7 +73,7 @@ namespace Backend.Tests
 				var protocol = new TigerScaleInputProtocol();
 				protocol.Connect(new Port(PortType.SerialCom, 0, line.Near));
 				Assert.Equal(125924u, Reply(protocol, farIn, farOut, "429521"));
-				Assert.Equal(0u, Reply(protocol, farIn, farOut, "12x456"));
+				Assert.Equal(TigerStrings.GetString(4), Assert.Throws<DeviceException>(() => Reply(protocol, farIn, farOut, "12x456")).Message);
 				var incomplete = Assert.Throws<DeviceException>(() => Reply(protocol, farIn, farOut, "123"));
 				Assert.Equal(TigerStrings.GetString(4), incomplete.Message);
 				protocol.Disconnect();

@@ -298,28 +298,27 @@ namespace AdditionalScreen
             form.PaymentsTypes = paymentTypes;
 
             //RECEIPTS
-            int? value2 = profile.Parameters.GetNumberParameter(CashPvg.AddScreenReceiptClntZoom);
+            int? number = profile.Parameters.GetNumberParameter(CashPvg.AddScreenReceiptClntZoom);
             // Zoom values outside 20..1000 or missing fall back to a default. For example, 10
             // gives 150 and 300 stays 300.
-            form.TextRecieptClntZoom = value2 != null && (value2 >= 20 && value2 <= 1000) ? value2.Value : 150;
-            value2 = profile.Parameters.GetNumberParameter(CashPvg.AddScreenReceiptInfoZoom);
-            form.TextRecieptInfoZoom = value2 != null && (value2 >= 20 && value2 <= 1000) ? value2.Value : 100;
-            value2 = profile.Parameters.GetNumberParameter(CashPvg.AddScreenReceiptTotalsZoom);
-            form.TextRecieptTotalsZoom = value2 != null && (value2 >= 20 && value2 <= 1000) ? value2.Value : 150;
-            value2 = profile.Parameters.GetNumberParameter(CashPvg.AddScreenReceiptWidth);
+            form.TextRecieptClntZoom = number != null && (number >= 20 && number <= 1000) ? number.Value : 150;
+            number = profile.Parameters.GetNumberParameter(CashPvg.AddScreenReceiptInfoZoom);
+            form.TextRecieptInfoZoom = number != null && (number >= 20 && number <= 1000) ? number.Value : 100;
+            number = profile.Parameters.GetNumberParameter(CashPvg.AddScreenReceiptTotalsZoom);
+            form.TextRecieptTotalsZoom = number != null && (number >= 20 && number <= 1000) ? number.Value : 150;
+            number = profile.Parameters.GetNumberParameter(CashPvg.AddScreenReceiptWidth);
             // Percentages are accepted only in 0..100. For example, 120 gives 40.
-            form.PercentReceiptWidth = value2 != null && (value2 >= 0 && value2 <= 100) ? value2.Value : 40;
-            value2 = profile.Parameters.GetNumberParameter(CashPvg.AddScreenLogoHeight);
-            form.PercentLogoHeight = value2 != null && (value2 >= 0 && value2 <= 100) ? value2.Value : 10;
-            value2 = profile.Parameters.GetNumberParameter(CashPvg.AddScreenTextRecieptTotalsCountLines);
+            form.PercentReceiptWidth = number != null && (number >= 0 && number <= 100) ? number.Value : 40;
+            number = profile.Parameters.GetNumberParameter(CashPvg.AddScreenLogoHeight);
+            form.PercentLogoHeight = number != null && (number >= 0 && number <= 100) ? number.Value : 10;
+            number = profile.Parameters.GetNumberParameter(CashPvg.AddScreenTextRecieptTotalsCountLines);
             // The totals line count is accepted only in 0..20, otherwise 4.
-            form.TextRecieptTotalsCountLines = value2 != null && (value2 >= 0 && value2 <= 20) ? value2.Value : 4;
+            form.TextRecieptTotalsCountLines = number != null && (number >= 0 && number <= 20) ? number.Value : 4;
             form.IsShowBonusSum = profile.Parameters[CashPvg.AddScreenIsShowBonusSumm];
             form.IsShowClntSum = profile.Parameters[CashPvg.AddScreenIsShowClientSumm];
 
             //LOGO AND MEDIA
-            Image image = profile.Parameters.GetImageParameter(CashBPvg.AddScreenLogo);
-            form.Logo = image;
+            form.Logo = profile.Parameters.GetImageParameter(CashBPvg.AddScreenLogo);
             var stringWebUri = profile.Parameters.GetStringParameter(CashSPvg.AddScreenUri);
             Uri uri = null;
             // A web page is used only on non-Unix platforms and only when the setting parses as a
@@ -330,8 +329,7 @@ namespace AdditionalScreen
             }
             else
             {
-                Image image2 = profile.Parameters.GetImageParameter(CashBPvg.AddScreenMediaImage);
-                form.MediaImage = image2;
+                form.MediaImage = profile.Parameters.GetImageParameter(CashBPvg.AddScreenMediaImage);
             }
         }
     }

@@ -120,17 +120,17 @@ namespace QuaneRen.Devices.Scales.Tiger
             string result = "";
             string strval = "";
 
-            ulong T = 6;
+            ulong remainingBytes = 6;
             // Only bytes already buffered are read. There is no wait for the reply, and
             // ReadTimeout matters only if Read blocks.
-            while (ComPort.BytesToRead > 0 && ComPort.Read(buffer, 0, 1) == 1 && T>0)
+            while (ComPort.BytesToRead > 0 && ComPort.Read(buffer, 0, 1) == 1 && remainingBytes>0)
             {
                 result += Encoding.ASCII.GetString(new byte[] { buffer[0] });
-                T--;
+                remainingBytes--;
             }
 
             // Fewer than six bytes received counts as an incomplete reply.
-            if (T>0)
+            if (remainingBytes>0)
             {
                 throw new DeviceException(TigerStrings.GetString(4));
             }

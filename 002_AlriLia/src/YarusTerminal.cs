@@ -69,7 +69,7 @@ namespace AlriLia
         private int _timeOutForConnection;
         private int _attemptCounts;        
         private IBank _bank;
-        private  VirtualTcpPrinter _vpr;
+        private  VirtualTcpPrinter _virtualPrinter;
         private bool _isBlockDiscount;
 
         private int _virtualPrinterPort = 5758;
@@ -129,7 +129,7 @@ namespace AlriLia
             }
             // The virtual printer is created before the bank object so that slips the terminal
             // prints during any later operation already have a listener.
-            _vpr = new VirtualTcpPrinter(ProcessPrinterMessage, _virtualPrinterPort, _virtualPrinterTimeout, _isLoging, _bankWorkingFolder);
+            _virtualPrinter = new VirtualTcpPrinter(ProcessPrinterMessage, _virtualPrinterPort, _virtualPrinterTimeout, _isLoging, _bankWorkingFolder);
             _bank = new BankOperations(new PosConfigurationInfo
             {
                 BankFolderPath = _bankWorkingFolder,
@@ -200,7 +200,7 @@ namespace AlriLia
         public void Close()
         {
             _bank.Dispose();
-            _vpr.Dispose();
+            _virtualPrinter.Dispose();
             _isOpen = false;
         }
 

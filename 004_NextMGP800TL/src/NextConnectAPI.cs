@@ -128,14 +128,14 @@ namespace NextMGP800TL
             Uri urihost = new Uri(_host + dir);
             if (!_sessions.ContainsKey(_user))
             {
-                HttpWebRequest tmp = (HttpWebRequest)WebRequest.Create(_host + "/cgi/state");
-                tmp.Timeout = _timeout;
+                HttpWebRequest probeRequest = (HttpWebRequest)WebRequest.Create(_host + "/cgi/state");
+                probeRequest.Timeout = _timeout;
                 try
                 {
-                    using (var backRequest = (HttpWebResponse)tmp.GetResponse())
+                    using (var response = (HttpWebResponse)probeRequest.GetResponse())
                     {
                         // The body is read fully before the response is disposed.
-                        new StreamReader(backRequest.GetResponseStream()).ReadToEnd();
+                        new StreamReader(response.GetResponseStream()).ReadToEnd();
                         return (HttpWebRequest)WebRequest.Create(urihost);
                     }
                 }
@@ -188,10 +188,10 @@ namespace NextMGP800TL
             try
             {
                 // The response object is never disposed; only the reader wrapping its stream is.
-                var backRequest = (HttpWebResponse)NewAutorizationRequest(dir, "GET").GetResponse();
-                using (var strPostReader = new StreamReader(backRequest.GetResponseStream()))
+                var response = (HttpWebResponse)NewAutorizationRequest(dir, "GET").GetResponse();
+                using (var responseReader = new StreamReader(response.GetResponseStream()))
                 {
-                    return strPostReader.ReadToEnd();
+                    return responseReader.ReadToEnd();
                 }
             }
             catch (WebException e)
@@ -204,7 +204,7 @@ namespace NextMGP800TL
                 {
                     throw;
                 }
-                return GET(dir, count = count + 1);
+                return GET(dir, count + 1);
             }
         }
         /// <summary>
@@ -214,9 +214,9 @@ namespace NextMGP800TL
         {
             try
             {
-                var backRequest = (HttpWebResponse)NewAutorizationRequest(dir, "GET").GetResponse();
+                var response = (HttpWebResponse)NewAutorizationRequest(dir, "GET").GetResponse();
 
-                return backRequest.GetResponseStream();
+                return response.GetResponseStream();
             }
             catch (WebException e)
             {
@@ -227,7 +227,7 @@ namespace NextMGP800TL
                 {
                     throw;
                 }
-                return GETSTREAM(dir, count = count + 1);
+                return GETSTREAM(dir, count + 1);
             }
         }
         /// <summary>
@@ -246,10 +246,9 @@ namespace NextMGP800TL
                     postStream.Write(content);
                 }
                 //  Получаем ответ.
-                using (var strPostReader = new StreamReader(request.GetResponse().GetResponseStream()))
+                using (var responseReader = new StreamReader(request.GetResponse().GetResponseStream()))
                 {
-                    var t = strPostReader.ReadToEnd();
-                    return t;
+                    return responseReader.ReadToEnd();
                 }
             }
             catch (WebException e)
@@ -261,7 +260,7 @@ namespace NextMGP800TL
                 {
                     throw;
                 }
-                return POST(dir, content, count = count + 1);
+                return POST(dir, content, count + 1);
             }
         }
         /// <summary>
@@ -274,9 +273,9 @@ namespace NextMGP800TL
             request.Timeout = _timeout;
             try
             {
-                using (var backRequest = (HttpWebResponse)request.GetResponse())
+                using (var response = (HttpWebResponse)request.GetResponse())
                 {
-                    return new StreamReader(backRequest.GetResponseStream()).ReadToEnd();
+                    return new StreamReader(response.GetResponseStream()).ReadToEnd();
                 }
             }
             catch (WebException)
@@ -302,9 +301,9 @@ namespace NextMGP800TL
 
                 //  Получаем ответ.
                 request.GetRequestStream().Write(content, 0, content.Length);
-                using (var strPostReader = new StreamReader(request.GetResponse().GetResponseStream()))
+                using (var responseReader = new StreamReader(request.GetResponse().GetResponseStream()))
                 {
-                    return strPostReader.ReadToEnd();
+                    return responseReader.ReadToEnd();
                 }
             }
             catch (WebException e)
@@ -316,7 +315,7 @@ namespace NextMGP800TL
                 {
                     throw;
                 }
-                return POST(dir, content, count = count + 1);
+                return POST(dir, content, count + 1);
             }
         }
         /// <summary>
@@ -336,10 +335,9 @@ namespace NextMGP800TL
                     postStream.Write(content);
                 }
                 //  Получаем ответ.
-                using (var strPostReader = new StreamReader(request.GetResponse().GetResponseStream()))
+                using (var responseReader = new StreamReader(request.GetResponse().GetResponseStream()))
                 {
-                    var t = strPostReader.ReadToEnd();
-                    return t;
+                    return responseReader.ReadToEnd();
                 }
             }
             catch (WebException e)
@@ -351,7 +349,7 @@ namespace NextMGP800TL
                 {
                     throw;
                 }
-                return PATCH(dir, content, count = count + 1);
+                return PATCH(dir, content, count + 1);
             }
         }
     }

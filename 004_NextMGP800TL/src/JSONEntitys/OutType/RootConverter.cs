@@ -28,35 +28,35 @@ namespace NextMGP800TL.JSONEntitys.OutType
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             var jsonarray = JArray.Load(reader);
-            Rep reprt = new Rep();
-            reprt.Pays = new List<PayRep>();
+            Rep report = new Rep();
+            report.Pays = new List<PayRep>();
             foreach (var item in jsonarray)
             {
                 // Matches on the item's text, so a key name appearing inside any value or nested
                 // key also matches, and SelectToken then yields null and throws.
                 if (item.ToString().Contains("SkdChk"))
                 {
-                    reprt.SkdChk = item.SelectToken("SkdChk").ToObject<decimal>();
+                    report.SkdChk = item.SelectToken("SkdChk").ToObject<decimal>();
                 }
                 if (item.ToString().Contains("NacChk"))
                 {
-                    reprt.NacChk = item.SelectToken("NacChk").ToObject<decimal>();
+                    report.NacChk = item.SelectToken("NacChk").ToObject<decimal>();
                 }
                 if (item.ToString().Contains("NacTov"))
                 {
-                    reprt.NacTov = item.SelectToken("NacTov").ToObject<decimal>();
+                    report.NacTov = item.SelectToken("NacTov").ToObject<decimal>();
                 }
                 if (item.ToString().Contains("SkdTov"))
                 {
-                    reprt.SkdTov = item.SelectToken("SkdTov").ToObject<decimal>();
+                    report.SkdTov = item.SelectToken("SkdTov").ToObject<decimal>();
                 }
                 // Every item containing "Pay" adds one PayRep, in array order.
                 if (item.ToString().Contains("Pay"))
                 {
-                   reprt.Pays.Add(item.SelectToken("Pay").ToObject<PayRep>());
+                   report.Pays.Add(item.SelectToken("Pay").ToObject<PayRep>());
                 }
             }
-            return reprt;
+            return report;
         }
 
         /// <summary>

@@ -104,7 +104,7 @@ namespace NextMGP800TL
                 return;
             }
 
-            string s = System.Text.Encoding.UTF8.GetString(e.Buffer, 0, e.BytesTransferred);
+            string bufferText = System.Text.Encoding.UTF8.GetString(e.Buffer, 0, e.BytesTransferred);
 
 
             if (e.LastOperation == System.Net.Sockets.SocketAsyncOperation.SendTo)
@@ -130,9 +130,9 @@ namespace NextMGP800TL
             {
                 string response = System.Text.Encoding.UTF8.GetString(e.Buffer, 0, e.BytesTransferred);
 
-                // Tests s, which is decoded from the same buffer bytes as response, so the two are
+                // Tests bufferText, which is decoded from the same buffer bytes as response, so the two are
                 // equal. Replies other than 200 OK are skipped but receiving continues.
-                if (s.StartsWith("HTTP/1.1 200 OK", StringComparison.InvariantCultureIgnoreCase))
+                if (bufferText.StartsWith("HTTP/1.1 200 OK", StringComparison.InvariantCultureIgnoreCase))
                     AddDevice(response);
                 try
                 {
@@ -182,12 +182,12 @@ namespace NextMGP800TL
                 if (line == "")
                     continue;
 
-                int p = line.IndexOf(':');
-                if (p < 1)
+                int colonIndex = line.IndexOf(':');
+                if (colonIndex < 1)
                     return null;
 
-                string name = line.Substring(0, p).Trim();
-                string value = line.Substring(p + 1).Trim();
+                string name = line.Substring(0, colonIndex).Trim();
+                string value = line.Substring(colonIndex + 1).Trim();
 
                 if (string.IsNullOrEmpty(name))
                     return null;

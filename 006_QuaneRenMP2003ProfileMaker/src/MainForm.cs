@@ -25,19 +25,19 @@ namespace QuaneRen.MP2003.ProfileMaker
 	public class MainForm : System.Windows.Forms.Form
 	{
 		private System.Windows.Forms.MainMenu mainMenu;
-		private System.Windows.Forms.MenuItem menuItem1;
-		private System.Windows.Forms.MenuItem menuItem5;
+		private System.Windows.Forms.MenuItem menuItemFile;
+		private System.Windows.Forms.MenuItem menuItemHelp;
 		private System.Windows.Forms.MenuItem menuItem8;
 		private System.Windows.Forms.MenuItem menuItem9;
 		private System.Windows.Forms.MenuItem menuItemExit;
 		private System.Windows.Forms.MenuItem menuItemAbout;
 		private System.Windows.Forms.MenuItem menuItemCreateSQL;
-		private System.Windows.Forms.Panel panel1;
-		private System.Windows.Forms.Panel panel2;
+		private System.Windows.Forms.Panel panelProfiles;
+		private System.Windows.Forms.Panel panelFields;
 		private System.Windows.Forms.Button btnDelAll;
 		private System.Windows.Forms.Button btnDel;
 		private System.Windows.Forms.ListView ctlProfile;
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label labelProfiles;
 		private System.Windows.Forms.DataGrid ctlTableFields;
 		private System.Windows.Forms.DataGrid ctlProfileFields;
 		private System.Windows.Forms.Button btnAddField;
@@ -128,14 +128,14 @@ namespace QuaneRen.MP2003.ProfileMaker
 			this.components = new System.ComponentModel.Container();
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(MainForm));
 			this.mainMenu = new System.Windows.Forms.MainMenu();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.menuItemFile = new System.Windows.Forms.MenuItem();
 			this.menuItemProfileOpen = new System.Windows.Forms.MenuItem();
 			this.menuItem8 = new System.Windows.Forms.MenuItem();
 			this.menuItemCreateSQL = new System.Windows.Forms.MenuItem();
 			this.menuItemCreateCfgFile = new System.Windows.Forms.MenuItem();
 			this.menuItem9 = new System.Windows.Forms.MenuItem();
 			this.menuItemExit = new System.Windows.Forms.MenuItem();
-			this.menuItem5 = new System.Windows.Forms.MenuItem();
+			this.menuItemHelp = new System.Windows.Forms.MenuItem();
 			this.menuItemAbout = new System.Windows.Forms.MenuItem();
 			this.toolBarMain = new System.Windows.Forms.ToolBar();
 			this.btnOpenProf = new System.Windows.Forms.ToolBarButton();
@@ -145,8 +145,8 @@ namespace QuaneRen.MP2003.ProfileMaker
 			this.toolBarButton1 = new System.Windows.Forms.ToolBarButton();
 			this.btnAbout = new System.Windows.Forms.ToolBarButton();
 			this.imageListToolbar = new System.Windows.Forms.ImageList(this.components);
-			this.panel1 = new System.Windows.Forms.Panel();
-			this.label1 = new System.Windows.Forms.Label();
+			this.panelProfiles = new System.Windows.Forms.Panel();
+			this.labelProfiles = new System.Windows.Forms.Label();
 			this.ctlProfile = new System.Windows.Forms.ListView();
 			this.profileMenu = new System.Windows.Forms.ContextMenu();
 			this.menuItemProfAdd = new System.Windows.Forms.MenuItem();
@@ -159,7 +159,7 @@ namespace QuaneRen.MP2003.ProfileMaker
 			this.btnDel = new System.Windows.Forms.Button();
 			this.btnEdit = new System.Windows.Forms.Button();
 			this.btnAdd = new System.Windows.Forms.Button();
-			this.panel2 = new System.Windows.Forms.Panel();
+			this.panelFields = new System.Windows.Forms.Panel();
 			this.btnRemoveField = new System.Windows.Forms.Button();
 			this.imageListMain = new System.Windows.Forms.ImageList(this.components);
 			this.btnAddField = new System.Windows.Forms.Button();
@@ -170,8 +170,8 @@ namespace QuaneRen.MP2003.ProfileMaker
 			this.ctlTableList = new System.Windows.Forms.DataGrid();
 			this.dataGridStyleDirs = new System.Windows.Forms.DataGridTableStyle();
 			this.scriptFileDialog = new System.Windows.Forms.SaveFileDialog();
-			this.panel1.SuspendLayout();
-			this.panel2.SuspendLayout();
+			this.panelProfiles.SuspendLayout();
+			this.panelFields.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.ctlProfileFields)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.ctlTableFields)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.ctlTableList)).BeginInit();
@@ -180,20 +180,20 @@ namespace QuaneRen.MP2003.ProfileMaker
 			// mainMenu
 			// 
 			this.mainMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					 this.menuItem1,
-																					 this.menuItem5});
+																					 this.menuItemFile,
+																					 this.menuItemHelp});
 			// 
-			// menuItem1
+			// menuItemFile
 			// 
-			this.menuItem1.Index = 0;
-			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuItemFile.Index = 0;
+			this.menuItemFile.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menuItemProfileOpen,
 																					  this.menuItem8,
 																					  this.menuItemCreateSQL,
 																					  this.menuItemCreateCfgFile,
 																					  this.menuItem9,
 																					  this.menuItemExit});
-			this.menuItem1.Text = "Файл";
+			this.menuItemFile.Text = "Файл";
 			// 
 			// menuItemProfileOpen
 			// 
@@ -231,12 +231,12 @@ namespace QuaneRen.MP2003.ProfileMaker
 			this.menuItemExit.Text = "Выход";
 			this.menuItemExit.Click += new System.EventHandler(this.menuItemExit_Click);
 			// 
-			// menuItem5
+			// menuItemHelp
 			// 
-			this.menuItem5.Index = 1;
-			this.menuItem5.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuItemHelp.Index = 1;
+			this.menuItemHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menuItemAbout});
-			this.menuItem5.Text = "Справка";
+			this.menuItemHelp.Text = "Справка";
 			// 
 			// menuItemAbout
 			// 
@@ -305,29 +305,29 @@ namespace QuaneRen.MP2003.ProfileMaker
 			this.imageListToolbar.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListToolbar.ImageStream")));
 			this.imageListToolbar.TransparentColor = System.Drawing.Color.Transparent;
 			// 
-			// panel1
+			// panelProfiles
 			// 
-			this.panel1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.panel1.Controls.Add(this.label1);
-			this.panel1.Controls.Add(this.ctlProfile);
-			this.panel1.Controls.Add(this.btnDelAll);
-			this.panel1.Controls.Add(this.btnDel);
-			this.panel1.Controls.Add(this.btnEdit);
-			this.panel1.Controls.Add(this.btnAdd);
-			this.panel1.Dock = System.Windows.Forms.DockStyle.Left;
-			this.panel1.Location = new System.Drawing.Point(0, 44);
-			this.panel1.Name = "panel1";
-			this.panel1.Size = new System.Drawing.Size(256, 439);
-			this.panel1.TabIndex = 1;
+			this.panelProfiles.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.panelProfiles.Controls.Add(this.labelProfiles);
+			this.panelProfiles.Controls.Add(this.ctlProfile);
+			this.panelProfiles.Controls.Add(this.btnDelAll);
+			this.panelProfiles.Controls.Add(this.btnDel);
+			this.panelProfiles.Controls.Add(this.btnEdit);
+			this.panelProfiles.Controls.Add(this.btnAdd);
+			this.panelProfiles.Dock = System.Windows.Forms.DockStyle.Left;
+			this.panelProfiles.Location = new System.Drawing.Point(0, 44);
+			this.panelProfiles.Name = "panelProfiles";
+			this.panelProfiles.Size = new System.Drawing.Size(256, 439);
+			this.panelProfiles.TabIndex = 1;
 			// 
-			// label1
+			// labelProfiles
 			// 
-			this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(204)));
-			this.label1.Location = new System.Drawing.Point(1, 100);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(231, 16);
-			this.label1.TabIndex = 10;
-			this.label1.Text = "Список профилей Менеджера Т.П.";
+			this.labelProfiles.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(204)));
+			this.labelProfiles.Location = new System.Drawing.Point(1, 100);
+			this.labelProfiles.Name = "labelProfiles";
+			this.labelProfiles.Size = new System.Drawing.Size(231, 16);
+			this.labelProfiles.TabIndex = 10;
+			this.labelProfiles.Text = "Список профилей Менеджера Т.П.";
 			// 
 			// ctlProfile
 			// 
@@ -455,19 +455,19 @@ namespace QuaneRen.MP2003.ProfileMaker
 			this.btnAdd.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 			this.btnAdd.Click += new System.EventHandler(this.btnAdd_Click);
 			// 
-			// panel2
+			// panelFields
 			// 
-			this.panel2.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.panel2.Controls.Add(this.btnRemoveField);
-			this.panel2.Controls.Add(this.btnAddField);
-			this.panel2.Controls.Add(this.ctlProfileFields);
-			this.panel2.Controls.Add(this.ctlTableFields);
-			this.panel2.Controls.Add(this.ctlTableList);
-			this.panel2.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.panel2.Location = new System.Drawing.Point(256, 44);
-			this.panel2.Name = "panel2";
-			this.panel2.Size = new System.Drawing.Size(504, 439);
-			this.panel2.TabIndex = 2;
+			this.panelFields.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.panelFields.Controls.Add(this.btnRemoveField);
+			this.panelFields.Controls.Add(this.btnAddField);
+			this.panelFields.Controls.Add(this.ctlProfileFields);
+			this.panelFields.Controls.Add(this.ctlTableFields);
+			this.panelFields.Controls.Add(this.ctlTableList);
+			this.panelFields.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.panelFields.Location = new System.Drawing.Point(256, 44);
+			this.panelFields.Name = "panelFields";
+			this.panelFields.Size = new System.Drawing.Size(504, 439);
+			this.panelFields.TabIndex = 2;
 			// 
 			// btnRemoveField
 			// 
@@ -594,8 +594,8 @@ namespace QuaneRen.MP2003.ProfileMaker
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(760, 483);
-			this.Controls.Add(this.panel2);
-			this.Controls.Add(this.panel1);
+			this.Controls.Add(this.panelFields);
+			this.Controls.Add(this.panelProfiles);
 			this.Controls.Add(this.toolBarMain);
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.Menu = this.mainMenu;
@@ -604,8 +604,8 @@ namespace QuaneRen.MP2003.ProfileMaker
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "Редактор профилей";
 			this.Resize += new System.EventHandler(this.MainForm_Resize);
-			this.panel1.ResumeLayout(false);
-			this.panel2.ResumeLayout(false);
+			this.panelProfiles.ResumeLayout(false);
+			this.panelFields.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)(this.ctlProfileFields)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.ctlTableFields)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.ctlTableList)).EndInit();
@@ -775,14 +775,14 @@ namespace QuaneRen.MP2003.ProfileMaker
       // The panel is split into two equal grids with an 80-pixel band between them for the arrow
       // buttons. For example, a panel height of 439 gives a height of (439-80)/2 = 179 and a top
       // of (439+80)/2 = 259 for the lower grid.
-      ctlTableFields.Height = (panel2.Height - 80)/2;
-      ctlProfileFields.Top = (panel2.Height + 80)/2;
+      ctlTableFields.Height = (panelFields.Height - 80)/2;
+      ctlProfileFields.Top = (panelFields.Height + 80)/2;
       ctlProfileFields.Height = ctlTableFields.Height;
-      btnAddField.Top = (panel2.Height - btnAddField.Height)/2;
+      btnAddField.Top = (panelFields.Height - btnAddField.Height)/2;
       // The add button sits just left of the lower grid's horizontal centre, and the remove button
       // sits to the right of it.
       btnAddField.Left = ctlProfileFields.Left + ctlProfileFields.Width/2 - btnAddField.Width;
-      btnRemoveField.Top = panel2.Height/2 - btnAddField.Height/2;
+      btnRemoveField.Top = panelFields.Height/2 - btnAddField.Height/2;
       btnRemoveField.Left = ctlProfileFields.Left + ctlProfileFields.Width/2 + btnRemoveField.Width/2;
 		}
 

@@ -662,13 +662,13 @@ namespace QuaneRen.MP2003.ProfileMaker
     {
       dataGridStyleDirs.GridColumnStyles.Clear();
 
-      ColoredTextBoxColumn TabStyle = new ColoredTextBoxColumn();
-      TabStyle.Format = "";
-      TabStyle.FormatInfo = null;
-      TabStyle.MappingName = SyncConst.DataPumpDirs.DirName;
-      TabStyle.Width = 80;
-      TabStyle.ShowSelect = true;
-      dataGridStyleDirs.GridColumnStyles.AddRange(new DataGridColumnStyle[] {TabStyle});
+      ColoredTextBoxColumn columnStyle = new ColoredTextBoxColumn();
+      columnStyle.Format = "";
+      columnStyle.FormatInfo = null;
+      columnStyle.MappingName = SyncConst.DataPumpDirs.DirName;
+      columnStyle.Width = 80;
+      columnStyle.ShowSelect = true;
+      dataGridStyleDirs.GridColumnStyles.AddRange(new DataGridColumnStyle[] {columnStyle});
       DirsListGridResize();
     }
 
@@ -676,13 +676,13 @@ namespace QuaneRen.MP2003.ProfileMaker
     {
       dataGridStyleTableFields.GridColumnStyles.Clear();
 
-      ColoredTextBoxColumn TabStyle = new ColoredTextBoxColumn();
-      TabStyle.Format = "";
-      TabStyle.FormatInfo = null;
-      TabStyle.MappingName = SyncConst.SAMgrActionFields.FieldName;
-      TabStyle.Width = 80;
-      TabStyle.ShowSelect = true;
-      dataGridStyleTableFields.GridColumnStyles.AddRange(new DataGridColumnStyle[] {TabStyle});
+      ColoredTextBoxColumn columnStyle = new ColoredTextBoxColumn();
+      columnStyle.Format = "";
+      columnStyle.FormatInfo = null;
+      columnStyle.MappingName = SyncConst.SAMgrActionFields.FieldName;
+      columnStyle.Width = 80;
+      columnStyle.ShowSelect = true;
+      dataGridStyleTableFields.GridColumnStyles.AddRange(new DataGridColumnStyle[] {columnStyle});
       FieldsListGridResize();
     }
 
@@ -690,13 +690,13 @@ namespace QuaneRen.MP2003.ProfileMaker
     {
       dataGridStyleProfFields.GridColumnStyles.Clear();
 
-      ColoredTextBoxColumn TabStyle = new ColoredTextBoxColumn();
-      TabStyle.Format = "";
-      TabStyle.FormatInfo = null;
-      TabStyle.MappingName = SyncConst.SAMgrActionFields.FieldName;
-      TabStyle.Width = 80;
-      TabStyle.ShowSelect = true;
-      dataGridStyleProfFields.GridColumnStyles.AddRange(new DataGridColumnStyle[] {TabStyle});
+      ColoredTextBoxColumn columnStyle = new ColoredTextBoxColumn();
+      columnStyle.Format = "";
+      columnStyle.FormatInfo = null;
+      columnStyle.MappingName = SyncConst.SAMgrActionFields.FieldName;
+      columnStyle.Width = 80;
+      columnStyle.ShowSelect = true;
+      dataGridStyleProfFields.GridColumnStyles.AddRange(new DataGridColumnStyle[] {columnStyle});
       ProfFieldsListGridResize();
     }
 
@@ -863,8 +863,8 @@ namespace QuaneRen.MP2003.ProfileMaker
           "", false);
 				
 
-        CurrencyManager DirList = (CurrencyManager)BindingContext[ctlTableList.DataSource, ctlTableList.DataMember];
-        DataView viewDir = (DataView)DirList.List;
+        CurrencyManager dirList = (CurrencyManager)BindingContext[ctlTableList.DataSource, ctlTableList.DataMember];
+        DataView viewDir = (DataView)dirList.List;
 				// The grid may not add or delete rows of the table list.
 				viewDir.AllowDelete = false;
 				viewDir.AllowNew = false;
@@ -1367,8 +1367,8 @@ namespace QuaneRen.MP2003.ProfileMaker
         {
           return;
         }
-        CurrencyManager List = (CurrencyManager)BindingContext[ctlTableList.DataSource, ctlTableList.DataMember];
-        DataView view = (DataView)List.List;
+        CurrencyManager dirManager = (CurrencyManager)BindingContext[ctlTableList.DataSource, ctlTableList.DataMember];
+        DataView view = (DataView)dirManager.List;
 
         if (view == null)
         {
@@ -1450,17 +1450,17 @@ namespace QuaneRen.MP2003.ProfileMaker
         btnRemoveField.Enabled = profileFields.Rows.Count > 0 && actionID >= 0;
 
         {
-          CurrencyManager DirList = (CurrencyManager)BindingContext[ctlTableFields.DataSource, ctlTableFields.DataMember];
-          DataView viewDir = (DataView)DirList.List;
+          CurrencyManager fieldList = (CurrencyManager)BindingContext[ctlTableFields.DataSource, ctlTableFields.DataMember];
+          DataView viewFields = (DataView)fieldList.List;
 					// Both field grids are read-only lists. Fields are changed only through the
 					// add and remove actions.
-					viewDir.AllowDelete = false;
-					viewDir.AllowNew = false;
+					viewFields.AllowDelete = false;
+					viewFields.AllowNew = false;
 					
-          DirList = (CurrencyManager)BindingContext[ctlProfileFields.DataSource, ctlProfileFields.DataMember];
-          viewDir = (DataView)DirList.List;
-					viewDir.AllowDelete = false;
-					viewDir.AllowNew = false;
+          fieldList = (CurrencyManager)BindingContext[ctlProfileFields.DataSource, ctlProfileFields.DataMember];
+          viewFields = (DataView)fieldList.List;
+					viewFields.AllowDelete = false;
+					viewFields.AllowNew = false;
         }
       }
       finally
@@ -1574,8 +1574,8 @@ namespace QuaneRen.MP2003.ProfileMaker
         const string check = "select count(*) from {0} where {1}='{2}' and {3}=0";
         string s = string.Format(check, SyncConst.SAMgrAction.TableName, SyncConst.SAMgrAction.ActionName, EscapeSqlLiteral(instance.ProfName), 
           SyncConst.DelFlagField);
-        object d = executer.GetScalar(s);
-        if (!(d is DBNull) && Convert.ToInt32(d) != 0)
+        object count = executer.GetScalar(s);
+        if (!(count is DBNull) && Convert.ToInt32(count) != 0)
         {
           MPMessage.ShowError(string.Format(CultureStrings.GetString(MessageID.Message_22), instance.ProfName));
           return;
@@ -1706,11 +1706,11 @@ namespace QuaneRen.MP2003.ProfileMaker
           return;
         }
         int actionUpdateNum = GetNextUpdateNum(SyncConst.SAMgrAction.TableName);
-        int profileUpdateNum = GetNextUpdateNum(SyncConst.SAMgrActionFields.TableName);
+        int fieldUpdateNum = GetNextUpdateNum(SyncConst.SAMgrActionFields.TableName);
         
         mpDatabase.BeginTransaction();
         SetUpdateNumForDataSyncDirs(SyncConst.SAMgrAction.TableName, actionUpdateNum);
-        SetUpdateNumForDataSyncDirs(SyncConst.SAMgrActionFields.TableName, profileUpdateNum);
+        SetUpdateNumForDataSyncDirs(SyncConst.SAMgrActionFields.TableName, fieldUpdateNum);
 
         // The profile and all of its fields are soft-deleted with the same flag. Each table gets
         // its own new update number.
@@ -1721,7 +1721,7 @@ namespace QuaneRen.MP2003.ProfileMaker
         mpDatabase.ModifyDir(SyncConst.SAMgrAction.TableName, hash, filter);
 
         filter = string.Format("{0}={1}", SyncConst.SAMgrActionFields.ActionID, id);
-        hash[SyncConst.UpdateNumField] = profileUpdateNum.ToString();
+        hash[SyncConst.UpdateNumField] = fieldUpdateNum.ToString();
         mpDatabase.ModifyDir(SyncConst.SAMgrActionFields.TableName, hash, filter);
         mpDatabase.EndTransaction(true);
 

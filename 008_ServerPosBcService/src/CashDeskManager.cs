@@ -1421,7 +1421,7 @@ namespace ServerPosBcService
                             Secure = false,
                             DefaultValue = "0",
                         };
-                        dataField.SetDateType(DataType.Choice);
+                        dataField.SetDataType(DataType.Choice);
                         dataField.UserSelections.Add(new UserSelection()
                         {
                             DefaultSelection = true,
@@ -1494,7 +1494,7 @@ namespace ServerPosBcService
                         Secure = false,
                         DefaultValue = "0",
                     };
-                    dataField.SetDateType(DataType.Choice);
+                    dataField.SetDataType(DataType.Choice);
                     dataField.UserSelections.Add(new UserSelection()
                     {
                         DefaultSelection = true,
@@ -1583,7 +1583,7 @@ namespace ServerPosBcService
                             Secure = false,
                             DefaultValue = "0",
                         };
-                        dataField.SetDateType(DataType.Choice);
+                        dataField.SetDataType(DataType.Choice);
                         dataField.UserSelections.Add(new UserSelection()
                         {
                             DefaultSelection = true,

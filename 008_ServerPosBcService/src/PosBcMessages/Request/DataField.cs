@@ -27,7 +27,7 @@ namespace ServerPosBcService.PosBcMessages.Request
         /// <summary>
         /// Writes the upper-case schema text. An unlisted value keeps the previous DataType.
         /// </summary>
-        public void SetDateType(DataType dataType)
+        public void SetDataType(DataType dataType)
         {
             switch (dataType)
             {

@@ -337,7 +337,7 @@ namespace ServerPosBcService.PosBcMessages
                     {
                         // The "SuspendResponse" tag is read into SuspendTransactionResponse; the
                         // tag name and class name differ.
-                        xmlSerializer = new XmlSerializer(typeof(ServerPosBcService.PosBcMessages.Response.SuspendTransactionResponse));
+                        xmlSerializer = new XmlSerializer(typeof(Response.SuspendTransactionResponse));
                     }
                     else if (messageCore.Contains("</schema:TerminateResponse>"))
                     {

@@ -57,15 +57,15 @@ namespace ServerPosBcService
                 _curentReceipt = new SimpleReceipt(SystemType.ScmCashDeskClientApp, _domainCommon);
                 if (_curentReceipt.IsOpen)
                 {
-                    bool isQust;
-                    if (_curentReceipt.CancelReceipt(out isQust))
+                    bool isQuestion;
+                    if (_curentReceipt.CancelReceipt(out isQuestion))
                     {
                         _curentReceipt = new SimpleReceipt(SystemType.ScmCashDeskClientApp, _domainCommon);
                     }
                     else
                     {
                         //Требуется вызвать администратора
-                        if (isQust)
+                        if (isQuestion)
                         {
                             MessageForm mf = new MessageForm();
                             _curentReceipt.ResetReceiptError(mf.ShowQuestion(_curentReceipt.LastMessage));
@@ -458,9 +458,9 @@ namespace ServerPosBcService
         private void AddItemResponseMessage(TcpClient client, AddItemRequest request, Message sendMessage)
         {
             //Вес в граммах
-            const int weightMultipled = 1000;
+            const int weightMultiplier = 1000;
             //Сумма в копейках
-            const int сurrencyMultipled = 100;
+            const int currencyMultiplier = 100;
             _isRunRequest = true;
             AddItemResponse response = new AddItemResponse() { AddItemResult = { RequestId = request.AddItemResult.RequestId} };
             try
@@ -494,15 +494,15 @@ namespace ServerPosBcService
                                     Quantity =
                                         _curentReceipt.CurentReceiptItem?.Count.Type == Quantity.QuantityTypes.Count
                                             ? _curentReceipt.CurentReceiptItem.Count.Amount
-                                            : _curentReceipt.CurentReceiptItem?.Count.Amount / (decimal)weightMultipled ?? 0,
+                                            : _curentReceipt.CurentReceiptItem?.Count.Amount / weightMultiplier ?? 0,
                                     Description =
                                         _curentReceipt.CurentReceiptItem?.ArticleNameForView ?? string.Empty,
                                     ExtendedPrice =
                                         _curentReceipt.CurentReceiptItem?.TotalCost.DecimalAmount /
-                                        (decimal)сurrencyMultipled ?? 0,
+                                        currencyMultiplier ?? 0,
                                     Weight =
                                         _curentReceipt.CurentReceiptItem?.Count.Type == Quantity.QuantityTypes.Weight
-                                            ? _curentReceipt.CurentReceiptItem.Count.Amount / (decimal)weightMultipled
+                                            ? _curentReceipt.CurentReceiptItem.Count.Amount / weightMultiplier
                                             : 0,
                                     RestrictedAge = _curentReceipt.CurentReceiptItem?.CurrentPackage.GetNumberProperty(SyncConst.NumProperty.PropertyKey.RestrictedAge) ?? 0
                                 };
@@ -562,11 +562,11 @@ namespace ServerPosBcService
                             {
                                 if (request.AddItemResult.ItemIdentifier.Weight != null)
                                 {
-                                    _curentReceipt.CurentReceiptItem.Count += new Quantity(request.AddItemResult.ItemIdentifier.Weight.Value / weightMultipled, Quantity.QuantityTypes.Weight);
+                                    _curentReceipt.CurentReceiptItem.Count += new Quantity(request.AddItemResult.ItemIdentifier.Weight.Value / weightMultiplier, Quantity.QuantityTypes.Weight);
                                 }
                                 else if (request.AddItemResult.ItemIdentifier.ScaleWeight != null)
                                 {
-                                    _curentReceipt.CurentReceiptItem.Count += new Quantity(request.AddItemResult.ItemIdentifier.ScaleWeight.Value / weightMultipled, Quantity.QuantityTypes.Weight);
+                                    _curentReceipt.CurentReceiptItem.Count += new Quantity(request.AddItemResult.ItemIdentifier.ScaleWeight.Value / weightMultiplier, Quantity.QuantityTypes.Weight);
                                 }
                             }
 
@@ -576,14 +576,14 @@ namespace ServerPosBcService
                                 VoidFlag = false,
                                 Quantity = _curentReceipt.CurentReceiptItem?.Count.Type == Quantity.QuantityTypes.Count
                                     ? _curentReceipt.CurentReceiptItem.Count.Amount
-                                    : _curentReceipt.CurentReceiptItem?.Count.Amount / (decimal)weightMultipled ?? 0,
+                                    : _curentReceipt.CurentReceiptItem?.Count.Amount / weightMultiplier ?? 0,
                                 Description = _curentReceipt.CurentReceiptItem?.ArticleNameForView ?? string.Empty,
                                 ExtendedPrice =
                                     _curentReceipt.CurentReceiptItem?.TotalCost.DecimalAmount /
-                                    (decimal)сurrencyMultipled ?? 0,
+                                    currencyMultiplier ?? 0,
                                 Weight =
                                     _curentReceipt.CurentReceiptItem?.Count.Type == Quantity.QuantityTypes.Weight
-                                        ? _curentReceipt.CurentReceiptItem.Count.Amount / (decimal)weightMultipled
+                                        ? _curentReceipt.CurentReceiptItem.Count.Amount / weightMultiplier
                                         : 0,
                                 RestrictedAge = _curentReceipt.CurentReceiptItem?.CurrentPackage.GetNumberProperty(SyncConst.NumProperty.PropertyKey.RestrictedAge) ?? 0
                             };
@@ -1994,8 +1994,8 @@ namespace ServerPosBcService
                     var quantityType = item.Count.Type;
                     var itemCount = quantityType == Quantity.QuantityTypes.Weight ||
                                     quantityType == Quantity.QuantityTypes.WeightNoScale
-                        ? (decimal) item.Count.Amount / 1000
-                        : (decimal) item.Count.Amount;
+                        ? item.Count.Amount / 1000
+                        : item.Count.Amount;
                     string itemName = item.ArticleNameForView;
 
                     if (item.IsCancel)
@@ -2087,15 +2087,15 @@ namespace ServerPosBcService
                 _curentReceipt = new SimpleReceipt(SystemType.ScmCashDeskClientApp, _domainCommon);
                 if (_curentReceipt.IsOpen)
                 {
-                    bool isQust;
-                    if (_curentReceipt.CancelReceipt(out isQust))
+                    bool isQuestion;
+                    if (_curentReceipt.CancelReceipt(out isQuestion))
                     {
                         _curentReceipt = new SimpleReceipt(SystemType.ScmCashDeskClientApp, _domainCommon);
                     }
                     else
                     {
                         //Требуется вызвать администратора
-                        if (isQust)
+                        if (isQuestion)
                         {
                             MessageForm mf = new MessageForm();
                             _curentReceipt.ResetReceiptError(mf.ShowQuestion(_curentReceipt.LastMessage));

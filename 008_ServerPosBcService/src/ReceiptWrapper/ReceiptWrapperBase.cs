@@ -261,7 +261,7 @@ namespace ServerPosBcService.ReceiptWrapper
             var receiptQuestion = Receipt.ReceiptErrorQuestionInfo;
             // Polls every 100 ms. After 600 rounds, about 60 s, it gives up only when the receipt
             // is neither printing nor cancelling payment. Otherwise it keeps waiting.
-            int t = 0;
+            int waitRounds = 0;
             while (!DomainMessageFlag && Receipt.IsPaymenting && string.IsNullOrEmpty(bankTerminalErrorMessage)
                    && string.IsNullOrEmpty(printErrorInfo) && string.IsNullOrEmpty(question) && string.IsNullOrEmpty(receiptQuestion))
             {
@@ -270,8 +270,8 @@ namespace ServerPosBcService.ReceiptWrapper
                 printErrorInfo = Receipt.PrintErrorInfo;
                 question = Receipt.PaymentQuestion;
                 receiptQuestion = Receipt.ReceiptErrorQuestionInfo;
-                t++;
-                if (t > 600 && !IsPrinting && !IsPaymenting)
+                waitRounds++;
+                if (waitRounds > 600 && !IsPrinting && !IsPaymenting)
                 {
                     LastMessage = "Не удается совершить операцию.";
                     return false;
@@ -326,7 +326,7 @@ namespace ServerPosBcService.ReceiptWrapper
             var question = Receipt.PaymentQuestion;
             var receiptQuestion = Receipt.ReceiptErrorQuestionInfo;
             DomainMessageFlag = false;
-            int i = 0;
+            int waitRounds = 0;
             while (!DomainMessageFlag && !Receipt.IsPrinted && Receipt.IsOpen && string.IsNullOrEmpty(printError)
                    && string.IsNullOrEmpty(question) && string.IsNullOrEmpty(receiptQuestion))
             {
@@ -334,8 +334,8 @@ namespace ServerPosBcService.ReceiptWrapper
                 printError = Receipt.PrintErrorInfo;
                 question = Receipt.PaymentQuestion;
                 receiptQuestion = Receipt.ReceiptErrorQuestionInfo;
-                i++;
-                if (i > 600 && !IsPrinting && !IsPaymenting)
+                waitRounds++;
+                if (waitRounds > 600 && !IsPrinting && !IsPaymenting)
                 {
                     LastMessage = "Не удается напечатать чек.";
                     return false;
@@ -492,13 +492,13 @@ namespace ServerPosBcService.ReceiptWrapper
             DomainMessageFlag = false;
             for (int i = 0; i < Receipt.ReceiptItems.Length; i++)
             {
-                var ri = Receipt.ReceiptItems[i];
-                if (ri.ItemId == itemId)
+                var receiptItem = Receipt.ReceiptItems[i];
+                if (receiptItem.ItemId == itemId)
                 {
                     Receipt.CancelReason = txtBinInfo;
-                    ri.Cancel();
+                    receiptItem.Cancel();
                     if (DomainMessageFlag) return false;
-                    Receipt.CurrentReceiptItem = ri;
+                    Receipt.CurrentReceiptItem = receiptItem;
                     return true;
                 }
             }
@@ -513,7 +513,7 @@ namespace ServerPosBcService.ReceiptWrapper
         {
             isQuestion = false;
             CheckCreated();
-            int i = 0;
+            int cancelRounds = 0;
             DomainMessageFlag = false;
             while (Receipt.IsOpen)
             {
@@ -528,7 +528,7 @@ namespace ServerPosBcService.ReceiptWrapper
                 var printError = Receipt.PrintErrorInfo;
                 var question = Receipt.PaymentQuestion;
                 var receiptQuestion = Receipt.ReceiptErrorQuestionInfo;
-                int t = 0;
+                int waitRounds = 0;
                 while (!DomainMessageFlag && Receipt.IsPaymenting && string.IsNullOrEmpty(bankTerminalErrorMessage)
                        && string.IsNullOrEmpty(printError) && string.IsNullOrEmpty(question) && string.IsNullOrEmpty(receiptQuestion))
                 {
@@ -537,8 +537,8 @@ namespace ServerPosBcService.ReceiptWrapper
                     printError = Receipt.PrintErrorInfo;
                     question = Receipt.PaymentQuestion;
                     receiptQuestion = Receipt.ReceiptErrorQuestionInfo;
-                    t++;
-                    if (t > 300 && !IsPrinting && !IsPaymenting)
+                    waitRounds++;
+                    if (waitRounds > 300 && !IsPrinting && !IsPaymenting)
                     {
                         LastMessage = "Не удается отменить чек";
                         return false;
@@ -579,10 +579,10 @@ namespace ServerPosBcService.ReceiptWrapper
 
                 if (DomainMessageFlag) return !DomainMessageFlag;
                 Thread.Sleep(100);
-                i++;
+                cancelRounds++;
                 // The outer loop also stops after about 30 s unless the receipt is still printing
                 // or cancelling payment.
-                if (i > 300 && !IsPrinting && !IsPaymenting)
+                if (cancelRounds > 300 && !IsPrinting && !IsPaymenting)
                 {
                     LastMessage = "Не удается отменить чек";
                     return false;

@@ -75,19 +75,19 @@ namespace ServerPosBcService
         }
 
 
-        public static string FormatText(string str1, string str2)
+        public static string FormatText(string leftText, string rightText)
         {
-            if (str2.Length >= TextRecieptInfoLenght)
+            if (rightText.Length >= TextRecieptInfoLenght)
             {
-                str2 = str2.Substring(0, TextRecieptInfoLenght - 1);
+                rightText = rightText.Substring(0, TextRecieptInfoLenght - 1);
             }
 
-            if ((str1.Length + str2.Length) >= TextRecieptInfoLenght)
+            if ((leftText.Length + rightText.Length) >= TextRecieptInfoLenght)
             {
-                str1 = str1.Substring(0, TextRecieptInfoLenght - str2.Length - 1);
+                leftText = leftText.Substring(0, TextRecieptInfoLenght - rightText.Length - 1);
             }
 
-            return str1 + new string(' ', TextRecieptInfoLenght - str1.Length - str2.Length) + str2;
+            return leftText + new string(' ', TextRecieptInfoLenght - leftText.Length - rightText.Length) + rightText;
         }
 
         public static string FormatTextCenter(string str, char symbolLine)

@@ -133,8 +133,7 @@ namespace ServerPosBcService
         {
             lock (Synq)
             {
-                var listener = _cashDeskManager;
-                listener?.Stop();
+                _cashDeskManager?.Stop();
 
                 _dataBase?.Close();
             
